@@ -1,0 +1,13 @@
+using UnityEngine;
+namespace BelmeRix
+{
+    /// <summary>
+    /// 炮台升级属性数据
+    /// </summary>
+    public class DALTALINUpgradePropertyModel
+    {
+        public int Level;
+        public float Property;
+        public int Cost;
+    }
+}
