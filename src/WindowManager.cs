@@ -11,6 +11,8 @@ public class WindowManager : MonoBehaviour {
 	public const int PopUpWindowDistance = -1;
 	public const int NormalWindowDistance = 10;
 	public const int BackgroundWindowDistance = 100;
+	/// <summary>The distances the game's windows sit at.</summary>
+	public static class WindowFlag { public const int Normal = NormalWindowDistance; }
 	/// <summary>
 	/// Keyed by distance; PopUpWindowDistance (-1) is the pop-up layer and is never made
 	/// non-interactive by userInteractionEnabled.

@@ -34,6 +34,15 @@ public class WindowManagerV2 : MonoBehaviour {
 	public const int PopUpWindowDistance = -1;
 	public const int NormalWindowDistance = 10;
 	public const int BackgroundWindowDistance = 100;
+	/// <summary>The distances the game's windows sit at: the Top canvas is "Window(5)".</summary>
+	public static class WindowFlag { public const int Top = ViewLayer.TopForce; }
+	/// <summary>Sorting orders of a window's canvas.</summary>
+	public struct WindowLayer {
+		private int order;
+		public static readonly WindowLayer Popup = new WindowLayer { order = 10 };
+		public static readonly WindowLayer Upgrade = new WindowLayer { order = 20 };
+		public static implicit operator int (WindowLayer l) { return l.order; }
+	}
 	private static Dictionary<int, GameObject> windows = new Dictionary<int, GameObject>();
 	private static Dictionary<int, List<WindowViewInfo>> viewStacks = new Dictionary<int, List<WindowViewInfo>>();
 	private static Vector2 _designResolution = new Vector2(414,736);

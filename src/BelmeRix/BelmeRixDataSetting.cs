@@ -184,18 +184,18 @@ namespace BelmeRix
         /// <summary>
         /// 对弹道上有子弹数量进行阶段划分
         /// </summary>
-        private static List<CNBSingleBrickScoreStageCountModel> SingleBrickScoreStageCountConfig;
+        private static List<DALTALINSingleBrickScoreStageCountModel> SingleBrickScoreStageCountConfig;
 
         /// <summary>
         /// 单块砖块得分，其与关卡挂钩，并随逻辑优化调整
         /// 等级1区间为[0,2]，等级2区间为[3,7]，等级3区间为[8,15],等级4区间为[16,+无穷]
         /// </summary>
-        private static Dictionary<int, CNBSingleBrickScoreLevelParameterModel> SingleBrickScoreStageLevelParameterCountConfig;
+        private static Dictionary<int, DALTALINSingleBrickScoreLevelParameterModel> SingleBrickScoreStageLevelParameterCountConfig;
 
         /// <summary>
         /// 当前关卡下Stage区间参数
         /// </summary>
-        private static CNBSingleBrickScoreLevelParameterModel CurLevelSingleBrickScoreStageLevelParameterCountConfig;
+        private static DALTALINSingleBrickScoreLevelParameterModel CurLevelSingleBrickScoreStageLevelParameterCountConfig;
 
         /// <summary>
         /// 当前阶段等级难度系数
@@ -236,7 +236,7 @@ namespace BelmeRix
         /// These are per-stage gem drop probabilities, chosen by the same brick percent as the coin
         /// stages.
         /// </summary>
-        private static List<CNBBrickSplitDropGemStageProbabilityModel> DropGemStageProbabilityConfig;
+        private static List<DALTALINBrickSplitDropGemStageProbabilityModel> DropGemStageProbabilityConfig;
 
         /// <summary>
         /// All drop type rows for both coins and gems, keyed by ID. The two filtered dictionaries
@@ -257,7 +257,7 @@ namespace BelmeRix
         /// These rows pick the launch wait times and the difficulty factor from the current level's
         /// failure count.
         /// </summary>
-        private static List<CNBCurFailTimesLevelDifficultyDynamicChangeModel> CurFailTimesLevelDifficultyDynamicChangeConfig;
+        private static List<DALTALINCurFailTimesLevelDifficultyDynamicChangeModel> CurFailTimesLevelDifficultyDynamicChangeConfig;
 
         private static List<BelmeRixResultRewardMultipleTypeModel> GameResultRewardMultipleTypeConfig;
 
@@ -315,7 +315,7 @@ namespace BelmeRix
         /// <summary>
         /// Per-level brick count settings, keyed by level. They are loaded in Init.
         /// </summary>
-        public static Dictionary<int, CNBLevelBrickCountControllModel> LevelBrickCountControllDic;
+        public static Dictionary<int, DALTALINLevelBrickCountControllModel> LevelBrickCountControllDic;
 
         public static void Init()
         {
@@ -326,13 +326,13 @@ namespace BelmeRix
             ScreenBorderSize = new Vector2(Screen.width / screenScale, WindowManager.GetDesignResolution().y);
             // Every table path goes through AdjustResourcePath, so the loaded data depends on the
             // player's group.
-            LevelBrickCountControllDic = CNBLevelBrickCountControllModel.GetLevelBrickCountControllModels(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBLevelBricksConfig"));
+            LevelBrickCountControllDic = DALTALINLevelBrickCountControllModel.GetLevelBrickCountControllModels(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBLevelBricksConfig"));
 
-            SingleBrickScoreStageCountConfig = CNBSingleBrickScoreStageCountModel.GetSingleBrickScoreStageCountConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBSingleBrickScoreStageCountConfig"));
-            SingleBrickScoreStageLevelParameterCountConfig = CNBSingleBrickScoreLevelParameterModel.GetSingleBrickScoreLevelParameterConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBSingleBrickScoreLevelParameterConfig"));
+            SingleBrickScoreStageCountConfig = DALTALINSingleBrickScoreStageCountModel.GetSingleBrickScoreStageCountConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBSingleBrickScoreStageCountConfig"));
+            SingleBrickScoreStageLevelParameterCountConfig = DALTALINSingleBrickScoreLevelParameterModel.GetSingleBrickScoreLevelParameterConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBSingleBrickScoreLevelParameterConfig"));
 
             DropCoinStageDensityConfig = CNBBrickSplitDropCoinStageDensityModel.GetBrickSplitDropCoinStageDensityConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBBrickSplitDropCoinStageDensityConfig"));
-            DropGemStageProbabilityConfig = CNBBrickSplitDropGemStageProbabilityModel.GetBrickSplitDropGemStageProbabilityConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBBrickSplitDropGemStageProbabilityConfig"));
+            DropGemStageProbabilityConfig = DALTALINBrickSplitDropGemStageProbabilityModel.GetBrickSplitDropGemStageProbabilityConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBBrickSplitDropGemStageProbabilityConfig"));
             DropCoinTypeConfig = CNBBrickSplitDropCoinTypeModel.GetBrickSplitDropCoinTypeConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBBrickSplitDropCoinTypeConfig"));
 
             BrickLaunchOpportunityAfterCrashBrickAppearDensityConfig = BrickLaunchOpportunityAfterCrashBrickAppearDensityModel.GetBrickLaunchOpportunityAfterCrashBrickAppearDensityConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBBrickLaunchOpportunityAfterCrashBrickAppearDensityConfig"));
@@ -341,7 +341,7 @@ namespace BelmeRix
             BrickLaunchOpportunityNotCrashBrickInTimeAppearDensityAfter100Config = BrickLaunchOpportunityNotCrashBrickInTimeAppearDensityModel.GetBrickLaunchOpportunityNotCrashBrickInTimeAppearDensityConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBBrickLaunchOpportunityNotCrashBrickInTimeAppearDensityAfter100Config"));
             BrickLaunchOpportunityStageCountConfig = CNBBrickLaunchOpportunityStageCountModel.GetBrickLaunchOpportunityStageCountConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBBrickLaunchOpportunityStageCountConfig"));
 
-            CurFailTimesLevelDifficultyDynamicChangeConfig = CNBCurFailTimesLevelDifficultyDynamicChangeModel.GetCurFailTimesLevelDifficultyDynamicChangeConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBCurFailTimesLevelDifficultyDynamicChangeConfig"));
+            CurFailTimesLevelDifficultyDynamicChangeConfig = DALTALINCurFailTimesLevelDifficultyDynamicChangeModel.GetCurFailTimesLevelDifficultyDynamicChangeConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBCurFailTimesLevelDifficultyDynamicChangeConfig"));
 
             GameResultRewardMultipleTypeConfig = BelmeRixResultRewardMultipleTypeModel.GetGameResultRewardMultipleTypeConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("BelmeRixResultRewardMultipleTypeConfig"));
             // Level-dependent selections run last because they read the tables loaded above.
@@ -440,7 +440,7 @@ namespace BelmeRix
             // parameter row read below still depends on PreLoadDataStartLevel.
             if (SingleBrickScoreStageCountConfig == null)
             {
-                SingleBrickScoreStageCountConfig = CNBSingleBrickScoreStageCountModel.GetSingleBrickScoreStageCountConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBSingleBrickScoreStageCountConfig"));
+                SingleBrickScoreStageCountConfig = DALTALINSingleBrickScoreStageCountModel.GetSingleBrickScoreStageCountConfig(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBSingleBrickScoreStageCountConfig"));
             }
 
             float score = 0;
@@ -750,7 +750,7 @@ namespace BelmeRix
         /// <returns>The drop gem type current stage probability.</returns>
         /// <param name="id">Identifier.</param>
         /// <param name="model">Model.</param>
-        private static float GetDropGemTypeCurStageProbability(int id, CNBBrickSplitDropGemStageProbabilityModel model)
+        private static float GetDropGemTypeCurStageProbability(int id, DALTALINBrickSplitDropGemStageProbabilityModel model)
         {
             float probability = 0;
             // Only gem IDs 101 to 104 map to a column. Any other ID gets probability 0 and can

@@ -53,7 +53,7 @@ namespace BelmeRix
 
 		public void Init ()
 		{
-			ZennoMex.CNBLevelBrickCountControllModel brickCount = BelmeRixDataSetting.LevelBrickCountControllDic [CNBData.BelmeRixData.Instance.GameLevel];
+			ZennoMex.DALTALINLevelBrickCountControllModel brickCount = BelmeRixDataSetting.LevelBrickCountControllDic [CNBData.BelmeRixData.Instance.GameLevel];
 			if (null == _levelBricksList) {
 				_levelBricksList = new List<int> ();
 			}

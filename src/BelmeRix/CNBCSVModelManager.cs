@@ -13,11 +13,11 @@ namespace BelmeRix
         /// </summary>
         /// <returns>The unlock background condition models.</returns>
         /// <param name="fileName">File name.</param>
-        public static IEnumerable<DALTALINBackgroundConditionModel> GetUnlockBackGroundConditionModels(string fileName)
+        public static IEnumerable<CNBBackgroundConditionModel> GetUnlockBackGroundConditionModels(string fileName)
         {
             // Rows come back in file order. The Order field is read but the list is not sorted by
             // it.
-            List<DALTALINBackgroundConditionModel> resultList = new List<DALTALINBackgroundConditionModel>();
+            List<CNBBackgroundConditionModel> resultList = new List<CNBBackgroundConditionModel>();
 
             var loader = new CSVLoader();
             var table = loader.LoadCSV("CSVTable/" + fileName);
@@ -25,7 +25,7 @@ namespace BelmeRix
             foreach (var record in table.Records)
             {
 
-                DALTALINBackgroundConditionModel item = new DALTALINBackgroundConditionModel();
+                CNBBackgroundConditionModel item = new CNBBackgroundConditionModel();
                 foreach (var header in table.Headers)
                 {
                     if (string.Equals(header, "ID"))
@@ -81,11 +81,11 @@ namespace BelmeRix
         /// </summary>
         /// <returns>The unlock cannon condition models.</returns>
         /// <param name="fileName">File name.</param>
-        public static IEnumerable<DALTALINCannonConditionModel> GetUnlockCannonConditionModels(string fileName)
+        public static IEnumerable<CNBCannonConditionModel> GetUnlockCannonConditionModels(string fileName)
         {
             // Same loading pattern as backgrounds. Every numeric column must hold an integer,
             // because Convert.ToInt32 throws on decimal text.
-            List<DALTALINCannonConditionModel> resultList = new List<DALTALINCannonConditionModel>();
+            List<CNBCannonConditionModel> resultList = new List<CNBCannonConditionModel>();
 
             var loader = new CSVLoader();
             var table = loader.LoadCSV("CSVTable/" + fileName);
@@ -93,7 +93,7 @@ namespace BelmeRix
             foreach (var record in table.Records)
             {
 
-                DALTALINCannonConditionModel item = new DALTALINCannonConditionModel();
+                CNBCannonConditionModel item = new CNBCannonConditionModel();
                 foreach (var header in table.Headers)
                 {
                     if (string.Equals(header, "ID"))
@@ -142,10 +142,10 @@ namespace BelmeRix
         /// </summary>
         /// <returns>The unlock bullet condition models.</returns>
         /// <param name="fileName">File name.</param>
-        public static IEnumerable<DALTALINBulletConditionModel> GetUnlockBulletConditionModels(string fileName)
+        public static IEnumerable<CNBBulletConditionModel> GetUnlockBulletConditionModels(string fileName)
         {
             // Reads only ID, Order and Name. Any other columns in the sheet are ignored.
-            List<DALTALINBulletConditionModel> resultList = new List<DALTALINBulletConditionModel>();
+            List<CNBBulletConditionModel> resultList = new List<CNBBulletConditionModel>();
 
             var loader = new CSVLoader();
             var table = loader.LoadCSV("CSVTable/" + fileName);
@@ -153,7 +153,7 @@ namespace BelmeRix
             foreach (var record in table.Records)
             {
 
-                DALTALINBulletConditionModel item = new DALTALINBulletConditionModel();
+                CNBBulletConditionModel item = new CNBBulletConditionModel();
                 foreach (var header in table.Headers)
                 {
                     if (string.Equals(header, "ID"))

@@ -5,18 +5,18 @@ namespace BelmeRix
     /// <summary>
     /// Loads the per-level upgrade tables for the cannon.
     /// </summary>
-    public class DALTALINPropertyModelManager : Singleton<DALTALINPropertyModelManager>
+    public class CNBPropertyModelManager : Singleton<CNBPropertyModelManager>
     {
         /// <summary>
         /// 获取炮台升级属性数据
         /// </summary>
         /// <returns></returns>
         /// <param name="fileName">File name.</param>
-        public List<DALTALINUpgradePropertyModel> GetUpgradePropertyModels(string fileName)
+        public List<CNBUpgradePropertyModel> GetUpgradePropertyModels(string fileName)
         {
             // The headers here are lowercase and contain spaces, unlike the other tables, and they
             // must match the sheet exactly.
-            List<DALTALINUpgradePropertyModel> resultList = new List<DALTALINUpgradePropertyModel>();
+            List<CNBUpgradePropertyModel> resultList = new List<CNBUpgradePropertyModel>();
 
             var loader = new CSVLoader();
             var table = loader.LoadCSV("CSVTable/" + fileName);
@@ -24,7 +24,7 @@ namespace BelmeRix
             foreach (var record in table.Records)
             {
 
-                DALTALINUpgradePropertyModel item = new DALTALINUpgradePropertyModel();
+                CNBUpgradePropertyModel item = new CNBUpgradePropertyModel();
                 foreach (var header in table.Headers)
                 {
                     if (string.Equals(header, "level"))

@@ -4,7 +4,7 @@ namespace BelmeRix
     /// <summary>
     /// 炮台升级属性数据
     /// </summary>
-    public class DALTALINUpgradePropertyModel
+    public class CNBUpgradePropertyModel
     {
         public int Level;
         public float Property;

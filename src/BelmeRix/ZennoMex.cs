@@ -5,7 +5,7 @@ namespace BelmeRix
     /// One background entry with its unlock rule. Name, Description, BrickParticle and ShadowColor
     /// are kept as the raw text from the sheet.
     /// </summary>
-    public class DALTALINBackgroundConditionModel
+    public class CNBBackgroundConditionModel
     {
         public int ID;
         public int Order;
@@ -20,7 +20,7 @@ namespace BelmeRix
     /// <summary>
     /// One cannon entry with its unlock rule and its base fire stats.
     /// </summary>
-    public class DALTALINCannonConditionModel
+    public class CNBCannonConditionModel
     {
         public int ID;
         public int Order;
@@ -34,7 +34,7 @@ namespace BelmeRix
     /// <summary>
     /// One bullet entry. It holds only an identity and a sort order.
     /// </summary>
-    public class DALTALINBulletConditionModel
+    public class CNBBulletConditionModel
     {
         public int ID;
         public int Order;

@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
 using DG.Tweening;
-using DG.Tweening.Plugins;
-using DG.Tweening.Plugins.Options;
 using GiftClient;
 using UnityEngine.SceneManagement;
 using UnityEngine.Advertisements;

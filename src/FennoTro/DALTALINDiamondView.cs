@@ -3,9 +3,9 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using DALTALINData;
-using DALTALINRoot;
-using DALTALINWindow;
+using CNBData;
+using CNBRoot;
+using CNBWindow;
 using BelmeRix;
 
 namespace FennoTro
@@ -14,7 +14,7 @@ namespace FennoTro
     /// Shows the gem balance, keeps it in step with the data manager, and animates the add button
     /// that opens the gem store.
     /// </summary>
-    public class DALTALINDiamondView : MonoBehaviour
+    public class CNBDiamondView : MonoBehaviour
     {
         [SerializeField]
         private Text diamondNum;
@@ -35,9 +35,9 @@ namespace FennoTro
 
                 // The store opens inside the transition mask; the second callback then posts a
                 // notification with all three flags false to the package bar.
-                MonoSingleton<DALTALINTransitionMask>.Instance.PlayOnce(() =>
+                MonoSingleton<CNBTransitionMask>.Instance.PlayOnce(() =>
                 {
-                    Singleton<DALTALINTopWindow>.Instance.ShowView("StoreView/DALTALINDiamondStoreView");
+                    Singleton<CNBTopWindow>.Instance.ShowView("StoreView/CNBDiamondStoreView");
                 }, () =>
                 {
                     Hashtable ht = new Hashtable();
@@ -49,7 +49,7 @@ namespace FennoTro
             });
             // Subscribed after the first ShowDiamonds call so the label starts filled; OnDestroy
             // removes this handler so the manager never calls into a destroyed view.
-            Singleton<DALTALINDataMananger>.Instance.OnDiamondChange += ShowDiamonds;
+            Singleton<CNBDataMananger>.Instance.OnDiamondChange += ShowDiamonds;
             if (addImg.gameObject.activeSelf) {
                 // Pop-in: scales up from 0, overshoots to BigScale, settles through SmallScale and
                 // ends at 1 after 0.11+0.11+0.183+0.037 = 0.44 seconds.
@@ -60,18 +60,18 @@ namespace FennoTro
         
         void OnDestroy()
         {
-            Singleton<DALTALINDataMananger>.Instance.OnDiamondChange -= ShowDiamonds;
+            Singleton<CNBDataMananger>.Instance.OnDiamondChange -= ShowDiamonds;
         }
         private void ShowDiamonds()
         {
-            var diamond = Singleton<DALTALINDataMananger>.Instance.Diamond;
-            diamondNum.text = Singleton<DALTALINDataMananger>.Instance.NumberFormat(diamond);
+            var diamond = Singleton<CNBDataMananger>.Instance.Diamond;
+            diamondNum.text = Singleton<CNBDataMananger>.Instance.NumberFormat(diamond);
         }
         public void UpdateAddImg(bool show,bool withAnim=true)
         {
             // Showing is refused outside the home view: the button is disabled and no animation
             // plays.
-            if (show && !WindowManager.GetView("HomeView/DALTALINHomeView"))
+            if (show && !WindowManager.GetView("HomeView/CNBHomeView"))
             {
                 addDiamond.gameObject.GetComponent<Button>().interactable = false;
                 return;

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using ZalleZa;
-using DALTALINData;
+using CNBData;
 using BelmeRix;
 
 namespace FennoTro
@@ -23,35 +23,35 @@ namespace FennoTro
         {
             // Boosters already running before this view existed are restored here, since the start
             // event only reports later ones.
-            var coins = MonoSingleton<DALTALINTimeLimitAdditionFunctionManager>.Instance.AdditionFunctionRemainSeconds(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.Coins);
+            var coins = MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.AdditionFunctionRemainSeconds(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.Coins);
             if (coins > 0)
             {
-                OnAdditionFunctionStart(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.Coins, coins);
+                OnAdditionFunctionStart(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.Coins, coins);
             }
-            var ss = MonoSingleton<DALTALINTimeLimitAdditionFunctionManager>.Instance.AdditionFunctionRemainSeconds(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
+            var ss = MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.AdditionFunctionRemainSeconds(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
             if (ss > 0)
             {
-                OnAdditionFunctionStart(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed, ss);
+                OnAdditionFunctionStart(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed, ss);
             }
-            var ls = MonoSingleton<DALTALINTimeLimitAdditionFunctionManager>.Instance.AdditionFunctionRemainSeconds(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.MagnetForce);
+            var ls = MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.AdditionFunctionRemainSeconds(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.MagnetForce);
             if (ls > 0)
             {
-                OnAdditionFunctionStart(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.MagnetForce, ls);
+                OnAdditionFunctionStart(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.MagnetForce, ls);
             }
-            MonoSingleton<DALTALINTimeLimitAdditionFunctionManager>.Instance.OnAdditionFunctionStart += OnAdditionFunctionStart;
+            MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.OnAdditionFunctionStart += OnAdditionFunctionStart;
             MonoSingleton<BelmeRixController>.Instance.OnGameStatusChange += WhenGameStatuChange;
         }
         void OnDestroy() {
-            MonoSingleton<DALTALINTimeLimitAdditionFunctionManager>.Instance.OnAdditionFunctionStart -= OnAdditionFunctionStart;
+            MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.OnAdditionFunctionStart -= OnAdditionFunctionStart;
             MonoSingleton<BelmeRixController>.Instance.OnGameStatusChange -= WhenGameStatuChange;
         }
-        void OnAdditionFunctionStart(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType type, long time) {
+        void OnAdditionFunctionStart(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType type, long time) {
             // The shared list keeps each booster type to a single widget, so a repeated start for
             // the same type adds nothing.
             if (!MonoSingleton<BelmeRixData>.Instance.doubleFunctionTypeList.Contains(type)) {
                 MonoSingleton<BelmeRixData>.Instance.doubleFunctionTypeList.Add(type);
                 var item = GameObject.Instantiate(statuPre, statusContent);
-                item.GetComponent<DALTALINStatusWidget>().Init(type, time);
+                item.GetComponent<CNBStatusWidget>().Init(type, time);
             }
         }
 
@@ -60,7 +60,7 @@ namespace FennoTro
             {
                 // The pause widget appears half a second after entering Gaming or Wait; it is
                 // created once and later only told the state again.
-                StartCoroutine(DALTALINCoroutineUtil.DelayAction(0.5f, () => {
+                StartCoroutine(CNBCoroutineUtil.DelayAction(0.5f, () => {
                     if (null == _pauseWidget)
                     {
                         _pauseWidget = GameObject.Instantiate(pauseWidgetPre, transform).GetComponent<BelmeRixPauseWidget>();

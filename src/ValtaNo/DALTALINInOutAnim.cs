@@ -8,7 +8,7 @@ namespace ValtaNo
     /// Slides or scales this panel in with an overshoot bounce when enabled; Dismiss rewinds the
     /// same sequence backwards.
     /// </summary>
-    public class DALTALINInOutAnim : MonoBehaviour
+    public class CNBInOutAnim : MonoBehaviour
     {
         [SerializeField]
         private DALTALINAnimType type;

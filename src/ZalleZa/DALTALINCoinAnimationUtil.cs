@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace ZalleZa
 {
-    public static class DALTALINCoinAnimationUtil
+    public static class CNBCoinAnimationUtil
     {
 
         private const string coinPrefabPath = "BelmeRixCoinCollection";
@@ -27,7 +27,7 @@ namespace ZalleZa
         public static void MoveCoinAni(int coinNum, Transform creatCoinTransform,Vector3 startPos, Vector3 endPos, Action eachAddCoin, Action afterFinishAni, AnimationType type = AnimationType.coin)
         {
             // The mask closes only from the last token's callback.
-            DALTALINMaskUtil.ShowMask();
+            CNBMaskUtil.ShowMask();
             var index = 0;
             float radius = 180f;
 
@@ -89,7 +89,7 @@ namespace ZalleZa
                             {
                                 afterFinishAni();
                             }
-                            DALTALINMaskUtil.CloseMask();
+                            CNBMaskUtil.CloseMask();
                         }
                     });
             }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace ZalleZa
 {
-    public class DALTALINCoroutineUtil
+    public class CNBCoroutineUtil
     {
         /// <summary>
         /// Waits in real time, so a timescale of 0 does not stall it. A null callback is skipped.

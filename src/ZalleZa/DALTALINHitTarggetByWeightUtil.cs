@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace ZalleZa
 {
-    public class DALTALINHitTarggetByWeightUtil
+    public class CNBHitTarggetByWeightUtil
     {
         /// <summary>
         /// Weighted pick. With weights {a:1, b:3}, the total is 4 and a roll of 2.5 returns b. A

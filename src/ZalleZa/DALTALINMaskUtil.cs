@@ -1,6 +1,6 @@
 namespace ZalleZa
 {
-    public static class DALTALINMaskUtil
+    public static class CNBMaskUtil
     {
         /// <summary>
         /// The same layer serves showing and closing.

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace ZalleZa
 {
-    public static class DALTALINProgressBarAnimationUtil
+    public static class CNBProgressBarAnimationUtil
     {
         /// <summary>
         /// 需要图片对象 img，设置动画的时间 time

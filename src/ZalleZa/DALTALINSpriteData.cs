@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace ZalleZa
 {
     [ExecuteInEditMode]
-    public class DALTALINSpriteData : MonoBehaviour
+    public class CNBSpriteData : MonoBehaviour
     {
         public Sprite[] sprites;
         public Sprite[] SetSP

@@ -7,7 +7,7 @@ namespace ZennoMex
 	/// One row of the coin drop table, keyed by ID. Drop counts are each stored as a base value and
 	/// a magnification, with separate pairs for the minimum and the maximum.
 	/// </summary>
-	public class DALTALINBrickSplitDropCoinTypeModel
+	public class CNBBrickSplitDropCoinTypeModel
 	{
 		public int ID;
 		public BelmeRix.BelmeRixCoinCollectionLauncher.DropType DropType;
@@ -22,9 +22,9 @@ namespace ZennoMex
 		/// Loads the table from "CSVTable/" plus fileName and keys each row by its ID. Two rows
 		/// with the same ID make Dictionary.Add throw, so IDs must be unique in the sheet.
 		/// </summary>
-		public static Dictionary<int, DALTALINBrickSplitDropCoinTypeModel> GetBrickSplitDropCoinTypeConfig (string fileName)
+		public static Dictionary<int, CNBBrickSplitDropCoinTypeModel> GetBrickSplitDropCoinTypeConfig (string fileName)
 		{
-			Dictionary<int, DALTALINBrickSplitDropCoinTypeModel> resultList = new Dictionary<int, DALTALINBrickSplitDropCoinTypeModel>();
+			Dictionary<int, CNBBrickSplitDropCoinTypeModel> resultList = new Dictionary<int, CNBBrickSplitDropCoinTypeModel>();
 
 			var loader = new CSVLoader ();
 			var table = loader.LoadCSV ("CSVTable/" + fileName);
@@ -33,7 +33,7 @@ namespace ZennoMex
 			// field whose column is missing keeps its default of 0.
 			foreach (var record in table.Records) {
 
-				DALTALINBrickSplitDropCoinTypeModel item = new DALTALINBrickSplitDropCoinTypeModel ();
+				CNBBrickSplitDropCoinTypeModel item = new CNBBrickSplitDropCoinTypeModel ();
 				foreach (var header in table.Headers) {
 					if (string.Equals (header, "ID")) {
 						item.ID = System.Convert.ToInt32 (record.GetField (header));

@@ -12,6 +12,8 @@ namespace UnityEngine
     {
         public const float FrameTime = 1f / 60f;
         internal static readonly List<GameObject> Roots = new List<GameObject>();
+        /// <summary>The scene's root objects, in order.</summary>
+        public static GameObject[] RootObjects => Roots.ToArray();
         static readonly List<Behaviour> behaviours = new List<Behaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Debug = UnityEngine.Debug;
+
+/// <summary>
+/// Starts the game: registers the scenes, loads the first one and runs frames at 60 per second of real time, taking
+/// one command a line from standard input (see README).
+/// </summary>
+public static class Program
+{
+    static readonly ConcurrentQueue<string> commands = new ConcurrentQueue<string>();
+    static bool inputClosed;
+
+    public static int Main(string[] args)
+    {
+        Debug.isDebugBuild = args.Contains("--development");
+        ServerLauncher.EnsureRunning();
+        Scenes.Register();
+        SceneManager.LoadNow(Scenes.Loading);
+        new Thread(() =>
+        {
+            string line;
+            while ((line = Console.In.ReadLine()) != null) commands.Enqueue(line);
+            inputClosed = true;
+        }) { IsBackground = true }.Start();
+
+        var clock = Stopwatch.StartNew();
+        long frame = 0;
+        float waitUntil = 0;
+        while (true)
+        {
+            while (Time.realtimeSinceStartup >= waitUntil && commands.TryDequeue(out var cmd))
+            {
+                var result = Run(cmd.Trim());
+                if (result < 0) { Engine.Quit(); return 0; }
+                waitUntil = Time.realtimeSinceStartup + result;
+            }
+            if (Engine.QuitRequested) { Engine.Quit(); return 0; }
+            if (inputClosed && commands.IsEmpty && Time.realtimeSinceStartup >= waitUntil) { Engine.Quit(); return 0; }
+            Engine.Step();
+            frame++;
+            var ahead = frame * 1000 / 60 - clock.ElapsedMilliseconds;
+            if (ahead > 0) Thread.Sleep((int)ahead);
+        }
+    }
+
+    /// <summary>Runs one command; returns the seconds to wait before the next, or -1 to quit.</summary>
+    static float Run(string cmd)
+    {
+        if (cmd.Length == 0 || cmd.StartsWith("#")) return 0;
+        var parts = cmd.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        string Arg(int i) => parts.Length > i ? parts[i] : "";
+        float F(int i) => float.Parse(Arg(i), CultureInfo.InvariantCulture);
+        switch (parts[0])
+        {
+            case "wait": return F(1);
+            case "quit": return -1;
+            case "screen": Console.Out.Write(Screen()); Console.Out.Flush(); return 0;
+            case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), Arg(1), true)); return 0;
+            case "touch": Touch.Down(new Vector2(F(1), F(2))); return 0;
+            case "drag": Touch.Move(new Vector2(F(1), F(2))); return 0;
+            case "release": Touch.Up(); return 0;
+            case "click": Click(cmd.Substring(6).Trim()); return 0;
+            case "type": Type(Arg(1), Arg(2)); return 0;
+            default: Console.Out.WriteLine("unknown command: " + cmd); return 0;
+        }
+    }
+
+    static IEnumerable<GameObject> ActiveObjects() =>
+        Engine.RootObjects.Where(r => r.activeInHierarchy).SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject);
+
+    /// <summary>An active object by name, or by the end of its path ("Parent/Child"), the topmost one first.</summary>
+    static GameObject FindActive(string name)
+    {
+        string Path(GameObject g) { var s = g.name; for (var t = g.transform.parent; t != null; t = t.parent) s = t.name + "/" + s; return s; }
+        var found = ActiveObjects().Where(g => g.name == name || Path(g).EndsWith("/" + name)).ToList();
+        if (found.Count == 0) Console.Out.WriteLine("no active object: " + name);
+        return found.LastOrDefault();
+    }
+
+    static void Click(string name)
+    {
+        var go = FindActive(name);
+        if (go == null) return;
+        var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+        for (var t = go.transform; t != null; t = t.parent)
+        {
+            var comps = t.GetComponents<Component>();
+            var down = comps.OfType<IPointerDownHandler>().ToList();
+            var up = comps.OfType<IPointerUpHandler>().ToList();
+            var click = comps.OfType<IPointerClickHandler>().ToList();
+            if (down.Count + up.Count + click.Count == 0) continue;
+            foreach (var h in down) h.OnPointerDown(data);
+            foreach (var h in up) h.OnPointerUp(data);
+            foreach (var h in click) h.OnPointerClick(data);
+            Console.Out.WriteLine("clicked " + t.name);
+            return;
+        }
+        Console.Out.WriteLine("nothing to click on " + name);
+    }
+
+    static void Type(string name, string text)
+    {
+        var field = FindActive(name)?.GetComponentInChildren<InputField>();
+        if (field == null) { Console.Out.WriteLine("no input field: " + name); return; }
+        field.text = text;
+        field.onEndEdit.Invoke(text);
+    }
+
+    /// <summary>The renderer's stand-in: the active UI tree with each Text's text, Image sprite and Button state.</summary>
+    public static string Screen()
+    {
+        var sb = new StringBuilder();
+        foreach (var root in Engine.RootObjects.Where(r => r.activeInHierarchy)) Print(root.transform, 0, sb);
+        return sb.ToString();
+    }
+
+    static bool Print(Transform t, int depth, StringBuilder sb)
+    {
+        var line = new StringBuilder();
+        var text = t.GetComponent<Text>();
+        if (text != null && text.enabled) line.Append(" \"" + text.text?.Replace("\n", "\\n") + "\"");
+        var image = t.GetComponent<Image>();
+        if (image != null && image.enabled && image.sprite != null) line.Append(" <" + image.sprite.name + ">");
+        var button = t.GetComponent<Button>();
+        if (button != null) line.Append(button.interactable ? " [button]" : " [button disabled]");
+        var toggle = t.GetComponent<Toggle>();
+        if (toggle != null) line.Append(toggle.isOn ? " [on]" : " [off]");
+        var input = t.GetComponent<InputField>();
+        if (input != null) line.Append(" [input \"" + input.text + "\"]");
+        var children = new StringBuilder();
+        foreach (Transform c in t) if (c.gameObject.activeSelf) Print(c, depth + 1, children);
+        if (line.Length == 0 && children.Length == 0) return false;
+        sb.Append(new string(' ', depth * 2)).Append(t.name).Append(line).Append('\n').Append(children);
+        return true;
+    }
+}

@@ -1,0 +1,11 @@
+namespace BelmeRix
+{
+    public enum BelmeRixObjectType
+    {
+        Brick,
+        Bullet,
+        Border,
+        GunCarriage,
+        Collection
+    }
+}

@@ -1,0 +1,12 @@
+namespace BelmeRix
+{
+    public enum BelmeRixStatus
+    {
+        Idle,
+        Gaming,
+        Wait,
+        GameOver,
+        UpGrade,
+        Guide
+    }
+}

@@ -1,0 +1,10 @@
+namespace BelmeRix
+{
+    public enum CNBBorderType
+    {
+        Left,
+        Top,
+        Right,
+        Bottom
+    }
+}

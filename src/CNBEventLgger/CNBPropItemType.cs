@@ -1,0 +1,11 @@
+namespace CNBEventLgger
+{
+    public enum CNBPropItemType
+    {
+        background,
+        cannon,
+        bullet,
+        revive,
+        spin_reward
+    }
+}

@@ -1,0 +1,9 @@
+namespace FennoTro
+{
+    public enum DailyRewardStatus
+    {
+        HasGot,
+        CurReward,
+        willGet
+    }
+}

@@ -1,0 +1,9 @@
+namespace FennoTro
+{
+    public enum DailyRewardType
+    {
+        Coin,
+        Diamond,
+        Box
+    }
+}

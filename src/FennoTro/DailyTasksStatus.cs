@@ -1,0 +1,9 @@
+namespace FennoTro
+{
+    public enum DailyTasksStatus
+    {
+        Ongoing,
+        Complete,
+        Received
+    }
+}

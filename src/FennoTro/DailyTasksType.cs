@@ -1,0 +1,12 @@
+namespace FennoTro
+{
+    public enum DailyTasksType
+    {
+        Score,
+        BlastBalls,
+        CompleteLevels,
+        PlayTimes,
+        SpinTimes,
+        Box
+    }
+}

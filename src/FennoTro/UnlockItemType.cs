@@ -1,0 +1,8 @@
+namespace FennoTro
+{
+    public enum UnlockItemType
+    {
+        Coin,
+        Diamond
+    }
+}

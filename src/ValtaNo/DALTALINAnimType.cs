@@ -1,0 +1,11 @@
+namespace ValtaNo
+{
+    public enum DALTALINAnimType
+    {
+        Left,
+        Right,
+        Top,
+        Bottom,
+        Middle
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZalleZa
+{
+    public enum AnimationType
+    {
+        coin,
+        diamond
+    }
+}
