@@ -24,7 +24,7 @@ public static class Program
     public static int Main(string[] args)
     {
         Debug.isDebugBuild = args.Contains("--development");
-        ServerLauncher.EnsureRunning();
+        if (!args.Contains("--offline")) ServerLauncher.EnsureRunning();
         Scenes.Register();
         SceneManager.LoadNow(Scenes.Loading);
         new Thread(() =>

@@ -69,10 +69,10 @@ namespace GiftClient
         public class SpinConfig
         {
             /// <summary>
-            /// Reuses the free-upgrade requirement type, so spin unlocks on player level and games
-            /// played today.
+            /// The shared level-and-game-day requirement, so spin unlocks on player level and game
+            /// day.
             /// </summary>
-            public SingleFreeUpgradeFunctionItemConfig.EffectRequirementConfig effect_requirement;
+            public EffectRequirementConfig effect_requirement;
 
             public VideoSpinConfig video_spin;
 
