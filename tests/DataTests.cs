@@ -1,0 +1,27 @@
+using CNBData;
+using UnityEngine;
+using Xunit;
+using ZennoMex;
+
+public class DataTests : GameTest
+{
+    [Fact]
+    public void TableModelReadsItsCsvTableFromResources()
+    {
+        var levels = DALTALINLevelBrickCountControllModel.GetLevelBrickCountControllModels("group_1/CNBLevelBricksConfig");
+        Assert.True(levels.ContainsKey(1));
+        Assert.True(levels[1].SmallBricksCount > 0);
+    }
+
+    [Fact]
+    public void CoinsAndDiamondsSurviveARestartOnlyOnceSavedToDisk()
+    {
+        CNBDataMananger.Instance.Coin = 123;
+        CNBDataMananger.Instance.Diamond = 7;
+        CNBPrefsHelper.Instance.SaveToDisk();
+        CNBDataMananger.Instance.Coin = 500;
+        Restart();
+        Assert.Equal(123, CNBDataMananger.Instance.Coin);
+        Assert.Equal(7, CNBDataMananger.Instance.Diamond);
+    }
+}

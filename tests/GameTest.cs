@@ -1,0 +1,68 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// Base of the tests: each test gets its own PlayerPrefs folder and a fresh engine; Restart() does what a new start
+/// of the program does (objects gone, PlayerPrefs read again from disk, the game's static state cleared).
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "cnb-test-" + Guid.NewGuid().ToString("N"));
+    protected readonly List<string> Errors = new List<string>();
+    static readonly Assembly game = typeof(CSVLoader).Assembly;
+
+    protected GameTest()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        Restart();
+        Application.logMessageReceived += OnLog;
+    }
+
+    void OnLog(string condition, string stack, LogType type)
+    {
+        if (type == LogType.Exception) Errors.Add(condition);
+    }
+
+    public void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        Engine.Reset();
+        try { Directory.Delete(DataDir, true); } catch (IOException) { }
+    }
+
+    protected static void Restart()
+    {
+        Engine.Reset();
+        foreach (var t in StaticTypes())
+            foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (f.IsLiteral || f.IsInitOnly && !(f.GetValue(null) is ICollection)) continue;
+                var v = f.GetValue(null);
+                if (v is IDictionary d) d.Clear();
+                else if (v is IList l && !l.IsFixedSize) l.Clear();
+                else if (!f.IsInitOnly && (v is UnityEngine.Object || v is Delegate || f.FieldType.Assembly == game && !f.FieldType.IsValueType)) f.SetValue(null, null);
+            }
+    }
+
+    static IEnumerable<Type> StaticTypes()
+    {
+        var types = new HashSet<Type>();
+        foreach (var t in game.GetTypes().Where(t => !t.ContainsGenericParameters))
+            for (var x = t; x != null && x.Assembly == game; x = x.BaseType) types.Add(x);
+        return types;
+    }
+
+    /// <summary>Runs frames until the condition holds, at most the given seconds of game time.</summary>
+    protected static bool RunUntil(Func<bool> condition, float seconds = 10)
+    {
+        for (int i = 0; i < seconds * 60; i++) { if (condition()) return true; Engine.Step(); }
+        return condition();
+    }
+
+    protected void AssertNoExceptions() => Xunit.Assert.True(Errors.Count == 0, string.Join("\n", Errors));
+}
