@@ -1,5 +1,6 @@
 using CNBRoot;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 /// <summary>The game's two scenes, as Unity's scene files held them.</summary>
@@ -25,6 +26,7 @@ public static class Scenes
 
     static void MainCamera()
     {
+        new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule));
         var cam = new GameObject("Main Camera") { tag = "MainCamera" };
         cam.AddComponent<Camera>();
         cam.transform.position = new Vector3(0, 0, -10);

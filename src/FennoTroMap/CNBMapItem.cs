@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SuperScrollView;
 using UnityEngine;
-using UnityEngine.UI.Extensions;
 
 namespace FennoTroMap
 {

@@ -21,6 +21,14 @@ namespace UnityEngine.EventSystems
 
         public List<Entry> triggers = new List<Entry>();
 
+        // Used by the prefab reader for lines such as "EventTrigger PointerDown=Comp.Method".
+        internal void AddPersistentEntry(string eventName, Object target, string methodName)
+        {
+            var e = new Entry { eventID = (EventTriggerType)Enum.Parse(typeof(EventTriggerType), eventName) };
+            e.callback.AddPersistentListener(target, methodName);
+            triggers.Add(e);
+        }
+
         private void Execute(EventTriggerType id, BaseEventData eventData)
         {
             foreach (var e in triggers.ToArray())

@@ -66,7 +66,7 @@ namespace UnityEngine.UI
     public class ToggleGroup : UIBehaviour
     {
         public bool allowSwitchOff;
-        internal readonly List<Toggle> toggles = new List<Toggle>();
+        [NonSerialized] internal List<Toggle> toggles = new List<Toggle>();
 
         internal bool AnyOtherOn(Toggle toggle) => toggles.Exists(t => t != toggle && t.isOn);
         internal void NotifyToggleOn(Toggle toggle) { foreach (var t in toggles.ToArray()) if (t != toggle) t.isOn = false; }
