@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using CNBData;
-using GameBase;
 using UnityEngine;
 
 

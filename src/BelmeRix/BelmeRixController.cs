@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using FennoTro;
 using ZalleZa;
 using DG.Tweening;
-using EnhancedUI.EnhancedScroller;
 using Com.LuisPedroFonseca.ProCamera2D;
 using CNBData;
 using CNBWindow;

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using CNBData;
 using ZennoMex;
 using FennoTro;
-using ColorBlindness;
 using UnityEngine;
-using OverseasProject.Mono;
 using ZalleZa;
 
 namespace BelmeRix

@@ -4,7 +4,6 @@ using DG.Tweening;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ValtaNo;
-using CNBAudio;
 using CNBWindow;
 using BelmeRix;
 using CNBData;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CNBAudio;
 using CNBData;
 using Com.LuisPedroFonseca.ProCamera2D;
 using DG.Tweening;

@@ -3,8 +3,6 @@ using Com.LuisPedroFonseca.ProCamera2D;
 using UnityEngine;
 using DG.Tweening;
 using BelmeRixGunCarriage;
-using CNBBullet;
-using CNBAudio;
 using CNBData;
 
 namespace BelmeRix

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using CNBStoreItem;
+using static BelmeRix.CNBStoreItem;
 using FennoTro;
 using UnityEngine.EventSystems;
 using DG.Tweening;

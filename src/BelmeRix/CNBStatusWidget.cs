@@ -13,7 +13,7 @@ public class CNBStatusWidget : MonoBehaviour
 {
     private Image icon;
     [SerializeField]private Text timeText;
-    private CountDownController countDownController;
+    private CountDownUtil countDownController;
 
     private CNBTimeLimitAdditionFunctionManager.DoubleFunctionType curType;
     private bool hasDestory;

@@ -1,5 +1,4 @@
 using System;
-using CNBCom;
 using CNBData;
 using ZalleZa;
 using FennoTro;

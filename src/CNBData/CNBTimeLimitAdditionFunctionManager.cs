@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using DG.Tweening;
-using FyberPlugin;
 using Facebook.Unity;
 
 namespace CNBData

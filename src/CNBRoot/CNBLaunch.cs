@@ -1,10 +1,7 @@
 using CNBData;
-using CNBBicycleRace;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using HQMotionFramework.UI;
 using CNBWindow;
-using CNBMainLobby;
 using BelmeRix;
 
 namespace CNBRoot{

@@ -1,4 +1,3 @@
-using CNBCamp;
 using CNBData;
 
 using GiftClient;
@@ -84,7 +83,7 @@ namespace CNBRoot
 
                     }
                 }
-                else if (iapResult == PurchaseManager.eIapResult.canceled)
+                else if (iapResult == PurchaseManager.eIapResult.cancel)
                 {
                     EventLogger.Instance.LogEvent("purchase", "cancel", iapInfo.product_id);
                 }

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using HQMotionFramework;
 using UnityEngine.UI;
 using UnityEngine;
 using System;

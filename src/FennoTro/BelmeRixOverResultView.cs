@@ -2,19 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using BelmeRix;
-using Spine.Unity;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using ZalleZa;
 using CNBData;
 using CNBRoot;
-using CNBAudio;
 using CNBRank;
 using CNBEventLgger;
 using GiftUnityNetwork;
 using GiftClient;
-using GiftCommon;
 
 namespace FennoTro
 {

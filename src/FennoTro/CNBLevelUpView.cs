@@ -1,15 +1,10 @@
 using System;
 using System.Collections;
-using FyberPlugin;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
 using DG.Tweening;
 using GiftClient;
 using UnityEngine.SceneManagement;
-using UnityEngine.Advertisements;
-using com.adjust.sdk;
-using CNBADSDK;
 using ZalleZa;
 using BelmeRix;
 using CNBData;

@@ -4,7 +4,6 @@ using BelmeRix;
 using CNBRank;
 using CNBWindow;
 using DG.Tweening;
-using EasyMobile;
 using GiftClient;
 using UnityEngine;
 using UnityEngine.UI;

@@ -7,9 +7,7 @@ using CNBData;
 using BelmeRix;
 using CNBRoot;
 using DG.Tweening;
-using EasyMobile;
 using GiftClient;
-using GiftCommon;
 using UnityEngine.Events;
 using Hashtable = System.Collections.Hashtable;
 

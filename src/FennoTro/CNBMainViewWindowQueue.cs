@@ -9,7 +9,6 @@ using CNBRoot;
 using CNBWindow;
 using CNBData;
 using CNBRank;
-using CNBSound;
 using BelmeRix;
 
 namespace FennoTro
