@@ -1,3 +1,4 @@
+using System.Linq;
 using CNBRoot;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -10,6 +11,7 @@ public static class Scenes
 
     public static void Register()
     {
+        LayerCollisions();
         SceneManager.RegisterScene(Loading, () =>
         {
             MainCamera();
@@ -22,6 +24,16 @@ public static class Scenes
             MainCamera();
             new GameObject("CNBLaunch").AddComponent<CNBLaunch>();
         });
+    }
+
+    /// <summary>The project's 2D collision matrix for the game's layers 8-15 (bullet, brick, border, collection,
+    /// gun carriage, isolate, brick initial, gun carriage invincible): only the pairs below touch.</summary>
+    static void LayerCollisions()
+    {
+        var on = new[] { (8, 9), (8, 10), (9, 10), (9, 12), (11, 10), (11, 12) };
+        for (int a = 8; a <= 15; a++)
+            for (int b = a; b <= 15; b++)
+                Physics2D.IgnoreLayerCollision(a, b, !on.Contains((a, b)));
     }
 
     static void MainCamera()
