@@ -34,9 +34,8 @@ namespace CNBRoot
 
 		private void InterstitialFillFailXiLogger(string platform, string placementkey, string placementid, string errorcode, string errormsg)
 		{
-			// The arguments here shift compared with the other loggers: placementid, errorcode and
-			// errormsg fill the three trailing slots, and placementkey is not sent.
-			Singleton<XiEventTracker>.Instance.TrackAdSDKInternalEvent(XiEventAdSDKInternalEventEnum.fill_failed, XiAdFormatNameEnum.interstitials, (XiEventAdPlatformEnum)System.Enum.Parse(typeof(XiEventAdPlatformEnum), platform), placementid, errorcode, errormsg);
+			// errormsg goes in the message slot; the event has no slot for errorcode.
+			Singleton<XiEventTracker>.Instance.TrackAdSDKInternalEvent(XiEventAdSDKInternalEventEnum.fill_failed, XiAdFormatNameEnum.interstitials, (XiEventAdPlatformEnum)System.Enum.Parse(typeof(XiEventAdPlatformEnum), platform), placementkey, placementid, errormsg);
 		}
 
 		private void InterstitialFillOKXiLogger(string platform, string placementkey, string placementid)
