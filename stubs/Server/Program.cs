@@ -1,4 +1,5 @@
 // Stand-in for the game server: one JSON POST route per client call, state in memory and in the file GAME_SERVER_DATA.
+// Analytics batches (in-app-*) come encrypted, are decoded and kept under "analytics"; GET /analytics lists them.
 using System.Net;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -7,8 +8,8 @@ var port = Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "8642";
 var dataFile = Environment.GetEnvironmentVariable("GAME_SERVER_DATA");
 var configFile = Path.Combine(AppContext.BaseDirectory, "remote_config.json");
 var state = !string.IsNullOrEmpty(dataFile) && File.Exists(dataFile) ? JsonNode.Parse(File.ReadAllText(dataFile)).AsObject() : new JsonObject();
-foreach (var key in new[] { "users", "devices", "user_data", "boards" }) state[key] ??= new JsonObject();
-JsonObject users = state["users"].AsObject(), devices = state["devices"].AsObject(), userData = state["user_data"].AsObject(), boards = state["boards"].AsObject();
+foreach (var key in new[] { "users", "devices", "user_data", "boards", "analytics" }) state[key] ??= new JsonObject();
+JsonObject users = state["users"].AsObject(), devices = state["devices"].AsObject(), userData = state["user_data"].AsObject(), boards = state["boards"].AsObject(), analytics = state["analytics"].AsObject();
 
 var listener = new HttpListener();
 listener.Prefixes.Add($"http://127.0.0.1:{port}/");
@@ -22,8 +23,9 @@ while (true)
     JsonNode answer;
     try
     {
-        var body = JsonNode.Parse(new StreamReader(context.Request.InputStream).ReadToEnd() is { Length: > 0 } text ? text : "{}").AsObject();
-        answer = Handle(context.Request.Url.AbsolutePath.Trim('/'), body, ref status);
+        var text = new StreamReader(context.Request.InputStream).ReadToEnd();
+        var route = context.Request.Url.AbsolutePath.Trim('/');
+        answer = route.StartsWith("in-app-") ? KeepBatch(route, text) : Handle(route, JsonNode.Parse(text is { Length: > 0 } ? text : "{}").AsObject(), ref status);
     }
     catch (Exception e)
     {
@@ -43,7 +45,7 @@ JsonNode Handle(string route, JsonObject body, ref int status)
     {
         case "time": return new JsonObject { ["utc_time"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() };
         case "login": return Login((string)body["device_id"] ?? "");
-        case "in-app-behavior": case "in-app-ad": return new JsonObject { ["status"] = 0, ["msg"] = "ok" };
+        case "analytics": return analytics.DeepClone();
     }
     var userId = (string)body["user_id"] ?? "";
     if (users[userId] is not JsonObject user) return Error(401, "unknown user", ref status);
@@ -113,6 +115,15 @@ JsonNode Board(string userId, string eventId, ref int status)
         ["top_list"] = new JsonArray(Enumerable.Range(0, Math.Min(50, ranked.Count)).Select(Entry).ToArray()),
         ["nearby_list"] = new JsonArray(nearby.Select(Entry).ToArray()),
     };
+}
+
+// Reverses SimpleEncryption (Base64, then XOR with the key) and appends the batch to its route's list.
+JsonNode KeepBatch(string route, string text)
+{
+    var bytes = Convert.FromBase64String(text);
+    for (int i = 0; i < bytes.Length; i++) bytes[i] ^= (byte)"XiEventSystem"[i % 13];
+    ((analytics[route] ??= new JsonArray()).AsArray()).Add(JsonNode.Parse(bytes));
+    return new JsonObject { ["status"] = 0, ["msg"] = "ok" };
 }
 
 JsonNode Error(int code, string message, ref int status)

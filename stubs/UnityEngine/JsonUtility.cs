@@ -19,7 +19,7 @@ namespace UnityEngine
             foreach (var f in Cloner.SerializedFields(info.Type))
             {
                 var p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
-                p.Get = o => f.GetValue(o);
+                p.Get = o => f.GetValue(o) ?? (f.FieldType == typeof(string) ? "" : null);
                 p.Set = (o, v) => f.SetValue(o, v);
                 info.Properties.Add(p);
             }

@@ -1,0 +1,13 @@
+// Stand-in for the Facebook SDK for Unity (FB): Init and LogAppEvent, each event kept in LoggedEvents.
+using System.Collections.Generic;
+
+namespace Facebook.Unity
+{
+    public static class FB
+    {
+        public static readonly List<string> LoggedEvents = new List<string>();
+        public static bool IsInitialized { get; private set; }
+        public static void Init() => IsInitialized = true;
+        public static void LogAppEvent(string logEvent) { lock (LoggedEvents) LoggedEvents.Add(logEvent); }
+    }
+}
