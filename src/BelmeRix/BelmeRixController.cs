@@ -135,7 +135,7 @@ namespace BelmeRix
 
 				MonoSingleton<CNBGunCarriage>.Instance.Init();
 
-				MonoSingleton<CNBGunCarriage>.Instance.MoveGunCarriage(0, false, immediately:true);
+				MonoSingleton<CNBGunCarriage>.Instance.MoveGunCarriage(0, false, true);
 				MonoSingleton<CNBGunCarriage>.Instance.ResetWheelRotation();
 
 				Time.timeScale = 1f;

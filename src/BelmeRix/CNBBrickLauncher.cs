@@ -130,7 +130,7 @@ namespace BelmeRix
 			brickNode.transform.SetParent (transform, false);
 			CNBBrick brick = brickNode.GetComponent<CNBBrick> ();
 			CNBBrick.CNBBrickInfo brickInfo = new CNBBrick.CNBBrickInfo ();
-			brickInfo.BrickType = new System.Random ().Next (2) == 0 ? CNBBrick.CNBBrickType.GOLD : CNBBrick.CNBBrickType.SILVER;
+			brickInfo.BrickType = new System.Random ().Next (2) == 0 ? CNBBrick.CNBBrickType.Diamond : CNBBrick.CNBBrickType.Ball;
 			brickInfo.InitialNumber = initialNumber;
 			brickInfo.SplitCount = splitCount;
 			// Moves the brick toward the centre: a brick spawned on the left moves right, and one

@@ -221,21 +221,21 @@ namespace CNBData
 							// Fire speed is always a candidate. Each later item becomes eligible
 							// only after the previous one has passed level 1 (speed, then power,
 							// then coin).
-							dictionary.Add(GameUpgradeType.fire_speed.ToString(), appearWeightConfig.fire_spped);
+							dictionary.Add(GameUpgradeType.fire_speed.ToString(), (float)appearWeightConfig.fire_spped);
 							
 							if (MonoSingleton<BelmeRixData>.Instance.CurSpeedLevel > 1)
 							{
-								dictionary.Add(GameUpgradeType.fire_power.ToString(), appearWeightConfig.fire_power);
+								dictionary.Add(GameUpgradeType.fire_power.ToString(), (float)appearWeightConfig.fire_power);
 							}
 							
 							if (MonoSingleton<BelmeRixData>.Instance.CurPowerLevel > 1)
 							{
-								dictionary.Add(GameUpgradeType.coins.ToString(), appearWeightConfig.coins);
+								dictionary.Add(GameUpgradeType.coins.ToString(), (float)appearWeightConfig.coins);
 							}
 							
 							if (MonoSingleton<BelmeRixData>.Instance.CurCoinLevel > 1)
 							{
-								dictionary.Add(GameUpgradeType.offline_earnings.ToString(), appearWeightConfig.offline_earnings);
+								dictionary.Add(GameUpgradeType.offline_earnings.ToString(), (float)appearWeightConfig.offline_earnings);
 							}
 							
 							// With no previous offer from either trigger, fire_speed is the

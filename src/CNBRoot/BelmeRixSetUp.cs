@@ -84,6 +84,7 @@ namespace CNBRoot
                 CNBSpinDataManager.Instance.Init();
                 CNBDataMananger.Instance.Init();
                 CNBTimeLimitAdditionFunctionManager.Instance.Init();
+                if (remoteConfig.video_config != null) GiftVideoAds.GiftVideoAdsHelper.Instance.StartVideo(remoteConfig.video_config);
             }
             CNBXiCustionTrackHelper.Instance.PreTrackInit();
             ChangeProgress(0.2f);

@@ -76,8 +76,8 @@ namespace FennoTro
             _smoothTime = 0.012f;
             _moveTime = Time.deltaTime;
             // Restarts the main background music half a second after the view opens.
-            StartCoroutine(DelayInvokeUtils.DelayToInvokeDo((() => { HQSound.PlayMusic("CNBMainBgAudio", 0.2f, true); },
-                0.5f)));
+            StartCoroutine(DelayInvokeUtils.DelayToInvokeDo(() => { HQSound.PlayMusic("CNBMainBgAudio", 0.2f, true); },
+                0.5f));
         }
 
         private void BtnsAddListener()
@@ -94,7 +94,7 @@ namespace FennoTro
             // callback. The second callback then opens the queued main-view windows, but only if a
             // subscription was gained while this view was open.
             MonoSingleton<CNBTransitionMask>.Instance.PlayOnce(
-                action: () =>
+                inViewAction: () =>
                 {
                     var data = new Hashtable()
                     {
@@ -109,7 +109,7 @@ namespace FennoTro
                     NotificationCenter.DefaultCenter.RemoveObserver(this, BelmeRixNotificationConst.OnBackToMainUI);
                     Singleton<CNBNormalWindow>.Instance.ShowView("HomeView/CNBHomeView");
                     Singleton<CNBNormalWindow>.Instance.CloseView($"StoreView/CNBCannonStoreView");
-                }, action1: () =>
+                }, outViewAction: () =>
                 {
                     if (ShowVipRewardView)
                     {
@@ -149,7 +149,7 @@ namespace FennoTro
                 // player to the shop.
                 if (price > count)
                 {
-                    MonoSingleton<CNBTransitionMask>.Instance.PlayOnce(action: () =>
+                    MonoSingleton<CNBTransitionMask>.Instance.PlayOnce(inViewAction: () =>
                     {
                         var view = Singleton<CNBTopWindow>.Instance
                             .ShowView("StoreView/CNBDiamondStoreView")
@@ -446,7 +446,7 @@ namespace FennoTro
                 // DragMove receives the per-step delta, so the carriage reacts to how far it moved
                 // this step, not to the absolute position.
                 _showCannonTra.transform.DOLocalMoveX(newPosition, 0.015f);
-                _curGunCarriage.DragMove(newPosition - currentPositionX);
+                _curGunCarriage.DragMove(newPosition - currentPositionX, false);
             }
         }
 

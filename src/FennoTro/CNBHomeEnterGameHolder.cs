@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using CNBData;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

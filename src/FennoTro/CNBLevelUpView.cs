@@ -451,7 +451,7 @@ public class CNBLevelUpView : MonoBehaviour
                     if (MonoSingleton<BelmeRixController>.Instance.CurGameStatus == BelmeRixStatus.UpGrade && _startGame)
                     {
                         var fingerPostion = downEvent.Finger.Position;
-                        MonoSingleton<CNBGunCarriage>.Instance.MoveGunCarriage(fingerPostion.x);
+                        MonoSingleton<CNBGunCarriage>.Instance.MoveGunCarriage(fingerPostion.x, true, false);
                         RealGame();
                         MonoSingleton<CNBBulletLauncher>.Instance.OnFingerDown(downEvent);
                     }
@@ -462,7 +462,7 @@ public class CNBLevelUpView : MonoBehaviour
                 if (MonoSingleton<BelmeRixController>.Instance.CurGameStatus == BelmeRixStatus.UpGrade && _startGame)
                 {
                     var fingerPostion = downEvent.Finger.Position;
-                    MonoSingleton<CNBGunCarriage>.Instance.MoveGunCarriage(fingerPostion.x);
+                    MonoSingleton<CNBGunCarriage>.Instance.MoveGunCarriage(fingerPostion.x, true, false);
                     RealGame();
                     MonoSingleton<CNBBulletLauncher>.Instance.OnFingerDown(downEvent);
                 }

@@ -14,6 +14,7 @@ namespace GiftClient
         public GiftUIParamsConfig ui_params_config;
         public GiftAdsDisplayConfig ads_display_config = new GiftAdsDisplayConfig();
         public GiftBonusConfig bonus_config = new GiftBonusConfig();
+        public GiftVideoAds.GiftVideoInitializationModel video_config;
     }
 
     public class GiftIAPConfig
@@ -35,6 +36,7 @@ namespace GiftClient
     public class GiftAdDisplayPlaceConfig
     {
         public EffectRequirementConfig effect_requirement;
+        public string placement_id;
     }
 
     /// <summary>

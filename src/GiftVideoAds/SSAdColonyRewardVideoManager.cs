@@ -168,7 +168,7 @@ namespace GiftVideoAds
 
 			Ads.OnExpiring += (InterstitialAd ad) =>
 			{
-				this.saveVideoAd(ad.ZoneId, ad);
+				this.removeAdAtPlacementId(ad.ZoneId);
 			};
 			
 			Ads.OnRequestInterstitial += (InterstitialAd ad) => {

@@ -333,6 +333,11 @@ namespace UnityEngine
         }
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
         public void Rotate(Vector3 axis, float angle) => localRot = localRot * Quaternion.AngleAxis(angle, axis);
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            var q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point); rotation = q * rotation;
+        }
         public void LookAt(Vector3 target) { var d = target - position; if (d.sqrMagnitude > 0) rotation = FromTo(Vector3.forward, d); }
     }
 

@@ -1,5 +1,7 @@
 using System;
 using GiftClient;
+using UnityEngine;
+using XiEventSystem;
 
 namespace Gift.Utils
 {
@@ -18,11 +20,22 @@ namespace Gift.Utils
 
         public static void StartSetup()
         {
+            EventLogger.Instance.AddEventLogger<IOSEventLogger>();
+            EventLogger.Instance.AddEventLogger<UmengEventLogger>();
+            UmengEventLogger.ConfigUmeng(Application.identifier);
             Client.Login(output => IntoMainScene(true), error => IntoMainScene(false));
         }
 
         private static void IntoMainScene(bool loginSuccess)
         {
+            GiftUser user = GiftUserInfoCache.Instance.CurrentUser;
+            XiEventTracker.Instance.ConfigCommonData(new XiEventBaseData
+            {
+                bundle_id = Application.identifier, app_name = Application.productName, app_version = Application.version,
+                platform = Application.platform.ToString(), os_version = SystemInfo.operatingSystem, device_type = SystemInfo.deviceModel,
+                wifi = Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork, android_id = SystemInfo.deviceUniqueIdentifier,
+                user_id = user.user_id, customer_user_id = user.user_id, user_group = user.custom_group
+            });
             if (WillIntoMainScene != null)
             {
                 WillIntoMainScene(MainScene, loginSuccess);
