@@ -19,6 +19,7 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        ServerProcess.PointAtNothing();
         Restart();
         Application.logMessageReceived += OnLog;
     }
@@ -56,6 +57,20 @@ public abstract class GameTest : IDisposable
             for (var x = t; x != null && x.Assembly == game; x = x.BaseType) types.Add(x);
         return types;
     }
+
+    /// <summary>Starts the program as the host does (the loading scene, then CNB_Main) and runs frames until the home view is open.</summary>
+    protected static void StartGame()
+    {
+        Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadNow(Scenes.Loading);
+        Xunit.Assert.True(RunUntil(() => WindowManager.GetView("HomeView/CNBHomeView") != null, 30), "the home view never opened");
+        Engine.Run(60);
+    }
+
+    /// <summary>The text of the first active Text under the named active object.</summary>
+    protected static string TextOf(string name) =>
+        Engine.RootObjects.SelectMany(r => r.GetComponentsInChildren<Transform>()).FirstOrDefault(t => t.name == name)
+            ?.GetComponentInChildren<UnityEngine.UI.Text>()?.text;
 
     /// <summary>Runs frames until the condition holds, at most the given seconds of game time.</summary>
     protected static bool RunUntil(Func<bool> condition, float seconds = 10)
