@@ -1,4 +1,5 @@
 using System.Linq;
+using BelmeRix;
 using CNBRoot;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -23,6 +24,8 @@ public static class Scenes
         {
             MainCamera();
             new GameObject("CNBLaunch").AddComponent<CNBLaunch>();
+            // The round's root sits in the scene on a UI object: its camera shake moves its anchoredPosition.
+            new GameObject("BelmeRixController", typeof(RectTransform)).AddComponent<BelmeRixController>();
         });
     }
 
