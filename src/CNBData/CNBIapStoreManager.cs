@@ -182,6 +182,7 @@ namespace CNBData
         /// </summary>
         public void SetNextStoreUIParam(double price)
         {
+            price = (float)price; // compared as the float limits and sku prices below
             if (this.StoreUIParamIndex != 4)
             {
                 if ((this.StoreUIParamIndex == 0) || (this.StoreUIParamIndex == 1))
