@@ -42,7 +42,7 @@ public abstract class GameTest : IDisposable
         foreach (var t in StaticTypes())
             foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                if (f.IsLiteral || f.IsInitOnly && !(f.GetValue(null) is ICollection)) continue;
+                if (f.IsLiteral || f.IsInitOnly) continue;
                 var v = f.GetValue(null);
                 if (v is IDictionary d) d.Clear();
                 else if (v is IList l && !l.IsFixedSize) l.Clear();

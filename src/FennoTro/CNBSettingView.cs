@@ -153,7 +153,7 @@ namespace FennoTro
 
 
         private void SendEmail(){
-            string email = Singleton<GiftConfigCache>.Instance.RemoteConfig.misc_config.feedback_email;
+            string email = Singleton<GiftConfigCache>.Instance.RemoteConfig?.misc_config.feedback_email;
             // Falls back to a default address when remote config has no feedback email.
             email = email == null ?  "feedback@mail.example" : email;
             string subject = MyEscapeURL("Feedback for " + Application.productName + Application.version);

@@ -71,8 +71,9 @@ namespace UnityEngine
         {
             foreach (var b in behaviours.ToArray()) if (!b.destroyed && b is MonoBehaviour mb) Messages.Send(mb, message, arg, false);
         }
-        /// <summary>What Unity does when the application quits: OnApplicationQuit everywhere, then PlayerPrefs saved.</summary>
-        public static void Quit() { SendToAll("OnApplicationQuit"); PlayerPrefs.Save(); }
+        /// <summary>What Unity does when the application quits: OnApplicationQuit everywhere, every object destroyed (OnDisable,
+        /// OnDestroy; the scene's before the kept ones), then PlayerPrefs saved.</summary>
+        public static void Quit() { SendToAll("OnApplicationQuit"); foreach (var r in Roots.OrderBy(r => r.dontDestroy).ToArray()) DestroyNow(r); PlayerPrefs.Save(); }
 
         static void RunStarts()
         {
