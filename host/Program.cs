@@ -41,7 +41,9 @@ public static class Program
         {
             while (Time.realtimeSinceStartup >= waitUntil && commands.TryDequeue(out var cmd))
             {
-                var result = Run(cmd.Trim());
+                float result;
+                // As in Unity, an exception from a handler that a command reached is logged and the frames go on.
+                try { result = Run(cmd.Trim()); } catch (Exception e) { Debug.LogException(e); result = 0; }
                 if (result < 0) { Engine.Quit(); return 0; }
                 waitUntil = Time.realtimeSinceStartup + result;
             }
@@ -79,13 +81,15 @@ public static class Program
     static IEnumerable<GameObject> ActiveObjects() =>
         Engine.RootObjects.Where(r => r.activeInHierarchy).SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject);
 
-    /// <summary>An active object by name, or by the end of its path ("Parent/Child"), the topmost one first.</summary>
+    /// <summary>An active object by name, or by the end of its path ("Parent/Child"), the topmost one first; "NAME#i" takes the i-th match in screen order.</summary>
     static GameObject FindActive(string name)
     {
         string Path(GameObject g) { var s = g.name; for (var t = g.transform.parent; t != null; t = t.parent) s = t.name + "/" + s; return s; }
+        int h = name.LastIndexOf('#'), n = -1;
+        if (h > 0 && int.TryParse(name.Substring(h + 1), out n)) name = name.Substring(0, h);
         var found = ActiveObjects().Where(g => g.name == name || Path(g).EndsWith("/" + name)).ToList();
         if (found.Count == 0) Console.Out.WriteLine("no active object: " + name);
-        return found.LastOrDefault();
+        return n >= 0 ? found.ElementAtOrDefault(n) : found.LastOrDefault();
     }
 
     static void Click(string name)
