@@ -22,7 +22,11 @@ public abstract class GameTest : IDisposable
         ServerProcess.PointAtNothing();
         Restart();
         Application.logMessageReceived += OnLog;
+        Engine.BeforeFrame += AwaitServer;
     }
+
+    /// <summary>Before each frame the server's answers are awaited, so that game time does not outrun them.</summary>
+    static void AwaitServer() => System.Threading.SpinWait.SpinUntil(() => BestHTTP.HTTPRequest.InFlight == 0, 5000);
 
     void OnLog(string condition, string stack, LogType type)
     {
@@ -32,6 +36,7 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Application.logMessageReceived -= OnLog;
+        Engine.BeforeFrame -= AwaitServer;
         Engine.Reset();
         try { Directory.Delete(DataDir, true); } catch (IOException) { }
     }
@@ -48,13 +53,24 @@ public abstract class GameTest : IDisposable
                 else if (v is IList l && !l.IsFixedSize) l.Clear();
                 else if (!f.IsInitOnly && (v is UnityEngine.Object || v is Delegate || f.FieldType.Assembly == game && !f.FieldType.IsValueType)) f.SetValue(null, null);
             }
+        // the ad service stand-in lives as long as the process: its handlers, queued callbacks and set-up go too
+        foreach (var f in typeof(AdColony.Ads).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+        {
+            var v = f.GetValue(null);
+            if (v is IList l) l.Clear(); else f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+        }
     }
 
     static IEnumerable<Type> StaticTypes()
     {
         var types = new HashSet<Type>();
-        foreach (var t in game.GetTypes().Where(t => !t.ContainsGenericParameters))
+        var closed = game.GetTypes().Where(t => !t.ContainsGenericParameters).ToList();
+        foreach (var t in closed)
             for (var x = t; x != null && x.Assembly == game; x = x.BaseType) types.Add(x);
+        // a singleton of a class that does not derive from it (Singleton<ZFRewardVideoManager>) holds its instance too
+        foreach (var g in game.GetTypes().Where(g => g.IsGenericTypeDefinition && g.GetGenericArguments().Length == 1 && g.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Length > 0))
+            foreach (var t in closed.Where(t => t.IsClass))
+                try { types.Add(g.MakeGenericType(t)); } catch (ArgumentException) { }
         return types;
     }
 

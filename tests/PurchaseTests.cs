@@ -33,8 +33,9 @@ public class PurchaseTests : GameTest
     static GetUserDataAPIOutput ServerData()
     {
         GetUserDataAPIOutput got = null;
-        Client.GetUserData(d => got = d, e => { }, true);
-        Assert.True(RunUntil(() => got != null, 5));
+        bool answered = false;
+        Client.GetUserData(d => { got = d; answered = true; }, e => answered = true, true);
+        RunUntil(() => answered, 5);
         return got;
     }
 
@@ -53,7 +54,7 @@ public class PurchaseTests : GameTest
             Buy(store, "cnb_more_coins_19.99", true);
             Assert.Equal(coins + 50000 + 6000, Data.Coin);
             Assert.Equal(3, CNBIapStoreManager.Instance.StoreUIParamIndex);
-            Assert.True(RunUntil(() => ServerData().store_ui_param_index == 3, 5));
+            Assert.True(RunUntil(() => ServerData()?.store_ui_param_index == 3, 5));
         }
         AssertNoExceptions();
     }
@@ -101,7 +102,7 @@ public class PurchaseTests : GameTest
             noAd.onClick.Invoke();
             Assert.True(Data.isNoAds);
             Assert.False(noAd.gameObject.activeSelf);
-            Assert.True(RunUntil(() => ServerData().is_Purchase_NoAds, 5));
+            Assert.True(RunUntil(() => ServerData()?.is_Purchase_NoAds == true, 5));
             PlayerPrefs.DeleteAll();
             PlayerPrefs.Save();
             Restart();

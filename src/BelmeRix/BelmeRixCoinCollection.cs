@@ -182,7 +182,12 @@ namespace BelmeRix {
                 .Append(coinImageObj.transform.DOScale(1f, 0.1f).SetEase(Ease.InBack))
                 .Join(DOTween.To(() =>coinImageObj.transform.position, v=>coinImageObj.transform.position = v, MonoSingleton<BelmeRixCoinCollectionLauncher>.Instance.GetCoinIcon().gameObject.transform.position, 0.5f).SetEase(Ease.InQuint))
                 .OnComplete(()=> {
-                    MonoSingleton<BelmeRixController>.Instance.AddCoin(_coinValue);
+                    if (_dropType == BelmeRixCoinCollectionLauncher.DropType.Gem) {
+                        MonoSingleton<BelmeRixController>.Instance.CurDiamond += _coinValue;
+                        CNBData.CNBDataMananger.Instance.Diamond += _coinValue;
+                    } else {
+                        MonoSingleton<BelmeRixController>.Instance.AddCoin(_coinValue);
+                    }
                     coinImageObj.SetActive(false);
                     HideStar();
                 });

@@ -233,6 +233,7 @@ namespace BelmeRix
 
 				MonoSingleton<CNBBrickLauncher>.Instance.StartLaunch();
 				_curLevelCoin = 0;
+				CurDiamond = 0;
 				CurUpGradeProcess = 0;
 				_curUpGradeProcessBrickCount = 0;
 				ChangeUpGradeProcess(0);
@@ -340,6 +341,7 @@ namespace BelmeRix
 
 			_curGameCoin = 0;
 			_curLevelCoin = 0;
+			CurDiamond = 0;
 			CurScore = 0;
 			if (!firstStart)
 			{
@@ -544,13 +546,13 @@ namespace BelmeRix
 						CNBData.CNBDataMananger.Instance.BlastBalls++;
 						CNBData.CNBDailyFunctionDataManager.Instance.DailyBlastBalls++;
 						MonoSingleton<CNBBrickSplitLauncher>.Instance.LaunchBrickSplitEffect(position, brick.CurBrickInfo.BrickSize);
-						// Split values are read off the main thread, but spawning and parenting
-						// are queued back to the main thread because Unity objects may only be
-						// created there.
+						// Split values are read here, before the pooled brick can be spawned again;
+						// spawning and parenting are queued back to the main thread because Unity
+						// objects may only be created there.
+						CNBBrick.CNBBrickInfo currBrickInfo = brick.CurBrickInfo;
+						int leftSplitCount = brick.LeftSplitCount;
 						Loom.RunAsync(() =>
 						{
-							CNBBrick.CNBBrickInfo currBrickInfo = brick.CurBrickInfo;
-							int leftSplitCount = brick.LeftSplitCount;
 
 							if (leftSplitCount > 0)
 							{

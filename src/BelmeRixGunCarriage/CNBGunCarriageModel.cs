@@ -171,9 +171,8 @@ namespace BelmeRixGunCarriage
             DOTween.Kill(_allObjects["FireEffect"].GetComponent<Image>(), false);
             _allObjects["FireEffect"].SetActive(false);
             DOTween.Kill(_head, false);
-            // _headAnima is null after a one-shot fire, in which case this throws; it is only set
-            // after a looping StartFire.
-            _headAnima.Pause();
+            // _headAnima is only set after a looping StartFire.
+            if (_headAnima != null) _headAnima.Pause();
             (_head.transform as RectTransform).anchoredPosition = Vector2.zero;
         }
 

@@ -9,7 +9,9 @@ namespace CNBData
         {
             get
             {
-                return Singleton<GiftConfigCache>.Instance.RemoteConfig.misc_config.force_show_reward_multiple;
+                // Before any login there is no remote config, and then nothing is forced.
+                GiftRemoteConfig remoteConfig = Singleton<GiftConfigCache>.Instance.RemoteConfig;
+                return remoteConfig == null ? 0 : remoteConfig.misc_config.force_show_reward_multiple;
             }
         }
 

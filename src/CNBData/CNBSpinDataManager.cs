@@ -234,12 +234,13 @@ namespace CNBData
                 float num4 = num2 % num;
                 this.PlayVideoSpinTime = (long) (TimeUtils.GetCurrentUTSeconds() - num4);
                 this.CurRemainVideoSpinTimes += num3;
+                // Measured again from the moved clock: -1 when now full, else the rest of the
+                // interval (3 h in the example).
+                return this.NextVideoSpinTime();
             }
             long currentUTSeconds = TimeUtils.GetCurrentUTSeconds();
             Debug.Log("[CNBSpinDataManager] : last play video spin time : " + TimeUtils.ConvertUTCSecondToDateTime(this.PlayVideoSpinTime));
             Debug.Log("[CNBSpinDataManager] : cur time : " + TimeUtils.ConvertUTCSecondToDateTime(currentUTSeconds));
-            // num2 is measured before any catch-up above, so after a catch-up this result can be
-            // negative.
             float f = num - num2;
             long num6 = (long) f;
             Debug.Log(string.Concat(new object[] { "[CNBSpinDataManager] : nextVideoSpinTime float : ", TimeUtils.GetTimeFormat((double) f), "; long : ", TimeUtils.GetTimeFormat((double) num6) }));

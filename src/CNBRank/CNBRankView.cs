@@ -105,7 +105,7 @@ namespace CNBRank
         {
             // The pin is shown while the player's row in the list sits below it on screen, and
             // hidden once it scrolls above.
-            LoopListViewItem2 loopListViewItem2 = _loopListView.GetShownItemByItemIndex(Singleton<CNBRankManager>.Instance.CurUserRank);
+            LoopListViewItem2 loopListViewItem2 = _loopListView.GetShownItemByItemIndex(Singleton<CNBRankManager>.Instance.CurUserRank - 1);
 
             if (loopListViewItem2 != null)
             {

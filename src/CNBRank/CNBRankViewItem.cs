@@ -121,9 +121,9 @@ namespace CNBRank
                     // handler more than once.
                     newNameInput.onEndEdit.AddListener((a) =>
                     {
-                        // An empty entry keeps the old name; only a filtered name that differs is
+                        // An empty or blank entry keeps the old name; only a filtered name that differs is
                         // sent to the server.
-                        if (newNameInput.text.Length > 0)
+                        if (newNameInput.text.Trim().Length > 0)
                         {
                             var name = SensitiveProcess();
                             if (!name.Equals(userName.text))

@@ -96,7 +96,7 @@ namespace FennoTro
                     //relive tracking
                     Singleton<EventLogger>.Instance.LogEvent("dialog_extra_life","action","cancel");
                     HasOpenView = true;
-                    BelmeRixController.Instance.GameOver();
+                    BelmeRixController.Instance.GameOver(false);
                     DisableDiamondView();
                     Close();
                 }
@@ -142,7 +142,7 @@ namespace FennoTro
                         }
                         else
                         {
-                            BelmeRixController.Instance.GameOver();
+                            BelmeRixController.Instance.GameOver(false);
                             DisableDiamondView();
                         }
                         Close();
@@ -228,7 +228,7 @@ namespace FennoTro
                     HasOpenView = true;
                     //relive tracking
                     Singleton<EventLogger>.Instance.LogEvent("dialog_extra_life","action","cancel");
-                    BelmeRixController.Instance.GameOver();
+                    BelmeRixController.Instance.GameOver(false);
                     DisableDiamondView();
                     Close();
                 }

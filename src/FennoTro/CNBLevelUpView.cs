@@ -395,8 +395,11 @@ public class CNBLevelUpView : MonoBehaviour
             container.SetActive(false);
             mask.DOFade(0, 0.34f).SetUpdate(true);
             // BottomObj and TopObj are assigned only when the bonus view opens.
-            BottomObj.GetComponent<ValtaNo.CNBInOutAnim>().Dismiss();
-            TopObj.GetComponent<CNBMainTopContainer>().Dismiss();
+            if (BottomObj != null)
+            {
+                BottomObj.GetComponent<ValtaNo.CNBInOutAnim>().Dismiss();
+                TopObj.GetComponent<CNBMainTopContainer>().Dismiss();
+            }
             Destroy(levelUpParticle.gameObject);
             tip.gameObject.SetActive(false);
             _startGame = true;

@@ -164,12 +164,16 @@ namespace FennoTroSpin
 
             EventLogger.Instance.LogEvent("luckyspin", "click", "cost_luckyspin", null);
 
-            // Diamonds are charged before the spin starts, and both buttons stay locked until
-            // OnSpinStop.
+            // A -1 weight pick starts no spin, and then nothing is charged. Once the wheel turns,
+            // diamonds are charged and both buttons stay locked until OnSpinStop.
+            _cnbSpinContentHolder.StartSpin();
+            if (!_cnbSpinContentHolder.IsSpining())
+            {
+                return;
+            }
             CNBDataMananger.Instance.Diamond -= CNBSpinDataManager.Instance.DiamondSpinCost;
             _diamondSpinBtn.GetComponent<Button>().interactable = false;
             _allObjects["VideoSpin"].GetComponent<Button>().interactable = false;
-            _cnbSpinContentHolder.StartSpin();
             // The callback is set after StartSpin; this relies on the stop happening later, not
             // inside StartSpin.
             _cnbSpinContentHolder.OnSpinStop = OnSpinStop;
@@ -227,9 +231,16 @@ namespace FennoTroSpin
         private void StartSpinWithVideo()
         {
             // A stored video spin is used up only when a spin actually starts, whether after a
-            // rewarded video or with no ad.
-            CNBSpinDataManager.Instance.CurRemainVideoSpinTimes--;
+            // rewarded video or with no ad; a -1 weight pick starts none and frees the buttons.
             _cnbSpinContentHolder.StartSpin();
+            if (!_cnbSpinContentHolder.IsSpining())
+            {
+                hasClickVideo = false;
+                _allObjects["VideoSpin"].GetComponent<Button>().interactable = true;
+                _diamondSpinBtn.GetComponent<Button>().interactable = true;
+                return;
+            }
+            CNBSpinDataManager.Instance.CurRemainVideoSpinTimes--;
             _cnbSpinContentHolder.OnSpinStop = OnSpinStop;
         }
 

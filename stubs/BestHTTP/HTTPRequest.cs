@@ -9,6 +9,9 @@ namespace BestHTTP
     public class HTTPRequest
     {
         private static readonly HttpClient Http = new HttpClient();
+        private static int inFlight;
+        /// <summary>Requests sent whose callback has not yet returned (tests wait for none before a frame).</summary>
+        public static int InFlight => inFlight;
 
         public Uri Uri { get; }
         public HTTPMethods MethodType { get; }
@@ -25,6 +28,7 @@ namespace BestHTTP
         /// <summary>Callback runs on a pool thread, with a null response when no answer came.</summary>
         public HTTPRequest Send()
         {
+            System.Threading.Interlocked.Increment(ref inFlight);
             Task.Run(async () =>
             {
                 HTTPResponse response = null;
@@ -37,7 +41,8 @@ namespace BestHTTP
                 }
                 catch (HttpRequestException) { }
                 catch (TaskCanceledException) { }
-                Callback?.Invoke(this, response);
+                try { Callback?.Invoke(this, response); }
+                finally { System.Threading.Interlocked.Decrement(ref inFlight); }
             });
             return this;
         }

@@ -13,10 +13,10 @@ namespace DG.Tweening
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
         public static Tweener From(this Tweener t, bool isRelative = false) { t.SetFrom(); return t; }
         public static T Play<T>(this T t) where T : Tween { if (!t.killed) t.playing = true; return t; }
-        public static T Pause<T>(this T t) where T : Tween { t.playing = false; return t; }
+        public static T Pause<T>(this T t) where T : Tween { if (t != null) t.playing = false; return t; }
         public static void Restart(this Tween t) => t.Restart();
         public static void PlayForward(this Tween t) { t.backwards = false; t.playing = !t.killed; }
         public static void PlayBackwards(this Tween t) { t.backwards = true; t.playing = !t.killed; }
-        public static void Kill(this Tween t, bool complete = false) => t.Kill(complete);
+        public static void Kill(this Tween t, bool complete = false) => t?.Kill(complete);
     }
 }

@@ -30,7 +30,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var r in Roots.ToArray()) DestroyNow(r);
+            foreach (var r in Roots.OrderBy(r => r.dontDestroy).ToArray()) DestroyNow(r);
             Roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear();
             Time.ResetClocks(); fixedAccum = 0; QuitRequested = false; Random.InitState(1234);
             PlayerPrefs.Reload(); Resources.ClearCache(); Input.ResetState();
