@@ -43,12 +43,13 @@ public static class Program
             {
                 float result;
                 // As in Unity, an exception from a handler that a command reached is logged and the frames go on.
-                try { result = Run(cmd.Trim()); } catch (Exception e) { Debug.LogException(e); result = 0; }
-                if (result < 0) { Engine.Quit(); return 0; }
+                try { result = Run(cmd.TrimStart().TrimEnd('\r')); } catch (Exception e) { Debug.LogException(e); result = 0; }
+                // the player leaving the app: on a phone it goes to the background (OnApplicationPause) before it ends
+                if (result < 0) { Engine.SendToAll("OnApplicationPause", true); Engine.Quit(); return 0; }
                 waitUntil = Time.realtimeSinceStartup + result;
             }
             if (Engine.QuitRequested) { Engine.Quit(); return 0; }
-            if (inputClosed && commands.IsEmpty && Time.realtimeSinceStartup >= waitUntil) { Engine.Quit(); return 0; }
+            if (inputClosed && commands.IsEmpty && Time.realtimeSinceStartup >= waitUntil) { Engine.SendToAll("OnApplicationPause", true); Engine.Quit(); return 0; }
             Engine.Step();
             frame++;
             var ahead = frame * 1000 / 60 - clock.ElapsedMilliseconds;
@@ -73,7 +74,8 @@ public static class Program
             case "drag": Touch.Move(new Vector2(F(1), F(2))); return 0;
             case "release": Touch.Up(); return 0;
             case "click": Click(cmd.Substring(6).Trim()); return 0;
-            case "type": Type(Arg(1), Arg(2)); return 0;
+            // the text is the rest of the line after the name and one space, as typed (a name of spaces too)
+            case "type": Type(Arg(1), cmd.Substring(Math.Min(cmd.Length, cmd.IndexOf(Arg(1), 4, StringComparison.Ordinal) + Arg(1).Length + 1))); return 0;
             default: Console.Out.WriteLine("unknown command: " + cmd); return 0;
         }
     }

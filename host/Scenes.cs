@@ -33,7 +33,7 @@ public static class Scenes
     /// gun carriage, isolate, brick initial, gun carriage invincible): only the pairs below touch.</summary>
     static void LayerCollisions()
     {
-        var on = new[] { (8, 9), (8, 10), (9, 10), (9, 12), (11, 10), (11, 12) };
+        var on = new[] { (8, 9), (8, 10), (9, 10), (9, 12), (10, 11), (11, 12) };
         for (int a = 8; a <= 15; a++)
             for (int b = a; b <= 15; b++)
                 Physics2D.IgnoreLayerCollision(a, b, !on.Contains((a, b)));

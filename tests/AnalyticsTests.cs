@@ -55,21 +55,12 @@ public class AnalyticsTests : GameTest
         Assert.True(RunUntil(() => Find("BelmeRixOverResultView(Clone)") == null && Find("CNBHomeView(Clone)") != null, 10), "not back home");
     }
 
-    class Tee : System.IO.TextWriter { System.IO.TextWriter a, b; public Tee(System.IO.TextWriter a, System.IO.TextWriter b) { this.a = a; this.b = b; } public override System.Text.Encoding Encoding => a.Encoding; public override void Write(char c) { lock (this) { a.Write(c); b.Write(c); } } public override void WriteLine(string s) { lock (this) { a.WriteLine(System.DateTime.Now.ToString("ss.fff ") + s); b.WriteLine(s); } } }
-    static void DStart()
-    {
-        var sw = new System.IO.StringWriter(); var old = System.Console.Error; System.Console.SetError(new Tee(sw, old));
-        var t = System.Diagnostics.Stopwatch.StartNew();
-        try { StartGame(); } catch (Exception) { System.Console.SetError(old); System.IO.File.WriteAllText("/tmp/hjob13/t1." + DateTime.Now.Ticks + ".log", t.ElapsedMilliseconds + "ms " + Time.frameCount + "\n" + sw.ToString()); throw; }
-        System.Console.SetError(old);
-    }
-
     [Fact]
     public void ALostRoundReachesTheBackEndsAndTheServer()
     {
         using (var server = new ServerProcess())
         {
-            DStart();
+            StartGame();
             StartRoundAndDie();
             LoseAndGoHome();
             lock (NativeDevice.Messages)
@@ -92,7 +83,7 @@ public class AnalyticsTests : GameTest
     {
         using (var server = new ServerProcess())
         {
-            DStart();
+            StartGame();
             StartRoundAndDie();
             ClickButton("VideoBtn");
             RunUntil(() => FB.LoggedEvents.Count > 0, 10);
@@ -105,7 +96,7 @@ public class AnalyticsTests : GameTest
     [Fact]
     public void WithTheServerDownTheRoundsEventsAreKeptAndSentOnTheNextStart()
     {
-        DStart();
+        StartGame();
         StartRoundAndDie();
         LoseAndGoHome();
         Engine.RunSeconds(32);
@@ -116,7 +107,7 @@ public class AnalyticsTests : GameTest
         Assert.Contains("fail_level", PlayerPrefs.GetString("XiEventSystem.XiBehaviorEventModel_Local_Saved_Events_Key_V2"));
         using (var server = new ServerProcess())
         {
-            DStart();
+            StartGame();
             Assert.True(ServerGets(server, "fail_level"), "the kept batch was not sent");
             Assert.Equal(new[] { "start_level", "fail_level" }, Events(server, "in-app-behavior"));
         }

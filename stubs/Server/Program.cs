@@ -33,10 +33,17 @@ while (true)
     }
     if (!string.IsNullOrEmpty(dataFile)) File.WriteAllText(dataFile, state.ToJsonString());
     var bytes = Encoding.UTF8.GetBytes(answer.ToJsonString());
-    context.Response.StatusCode = status;
-    context.Response.ContentType = "application/json";
-    context.Response.OutputStream.Write(bytes);
-    context.Response.Close();
+    try
+    {
+        context.Response.StatusCode = status;
+        context.Response.ContentType = "application/json";
+        context.Response.OutputStream.Write(bytes);
+        context.Response.Close();
+    }
+    catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException)
+    {
+        // the listener has already answered (411 for a POST without a length) or the caller has gone
+    }
 }
 
 JsonNode Handle(string route, JsonObject body, ref int status)
