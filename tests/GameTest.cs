@@ -15,6 +15,7 @@ public abstract class GameTest : IDisposable
     protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "cnb-test-" + Guid.NewGuid().ToString("N"));
     protected readonly List<string> Errors = new List<string>();
     static readonly Assembly game = typeof(CSVLoader).Assembly;
+    static readonly Dictionary<FieldInfo, object> initial = new Dictionary<FieldInfo, object>();
 
     protected GameTest()
     {
@@ -49,9 +50,14 @@ public abstract class GameTest : IDisposable
             {
                 if (f.IsLiteral || f.IsInitOnly) continue;
                 var v = f.GetValue(null);
-                if (v is IDictionary d) d.Clear();
+                if (f.FieldType.IsValueType || f.FieldType == typeof(string))
+                {
+                    // numbers, flags and strings go back to what they were when the program first started
+                    if (initial.TryGetValue(f, out var first)) f.SetValue(null, first); else initial[f] = v;
+                }
+                else if (v is IDictionary d) d.Clear();
                 else if (v is IList l && !l.IsFixedSize) l.Clear();
-                else if (!f.IsInitOnly && (v is UnityEngine.Object || v is Delegate || f.FieldType.Assembly == game && !f.FieldType.IsValueType)) f.SetValue(null, null);
+                else if (v is UnityEngine.Object || v is Delegate || f.FieldType.Assembly == game) f.SetValue(null, null);
             }
         // the ad service stand-in lives as long as the process: its handlers, queued callbacks and set-up go too
         foreach (var f in typeof(AdColony.Ads).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
