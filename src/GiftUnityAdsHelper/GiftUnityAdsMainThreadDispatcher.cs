@@ -1,34 +1,21 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GiftUnityAdsHelper
 {
     /// <summary>
-    /// Runs the ad SDKs' callbacks on the main thread, in Update.
+    /// Runs the ad SDKs' callbacks on the main thread, through Loom's queue.
     /// </summary>
     public class GiftUnityAdsMainThreadDispatcher : MonoBehaviour
     {
-        private readonly Queue<Action> queue = new Queue<Action>();
+        void Awake()
+        {
+            Loom.Initialize();
+        }
 
         public void Enqueue(Action action)
         {
-            lock (queue) queue.Enqueue(action);
-        }
-
-        void Update()
-        {
-            while (true)
-            {
-                Action action;
-                lock (queue)
-                {
-                    if (queue.Count == 0)
-                        return;
-                    action = queue.Dequeue();
-                }
-                action();
-            }
+            Loom.QueueOnMainThread(action);
         }
     }
 }
