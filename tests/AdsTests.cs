@@ -11,17 +11,6 @@ public class AdsTests : GameTest
 {
     static CNBDataMananger Data => CNBDataMananger.Instance;
 
-    static GameObject Find(string name) =>
-        Engine.RootObjects.Where(r => r.activeInHierarchy).SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).LastOrDefault(g => g.name == name);
-
-    static void Click(string name)
-    {
-        var go = Find(name);
-        Assert.True(go != null, "no active " + name);
-        foreach (var h in go.GetComponents<Component>().OfType<IPointerClickHandler>()) h.OnPointerClick(new PointerEventData(EventSystem.current));
-        Engine.Run(2);
-    }
-
     /// <summary>A player past the guides at the given level, started with the server (the login brings the remote config and the videos load).</summary>
     static void StartPlayer(int level)
     {

@@ -22,9 +22,6 @@ public class AnalyticsTests : GameTest
         typeof(GiftUnityAdsHelper.Singleton<GiftVideoAds.ZFRewardVideoManager>).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
 
-    static GameObject Find(string name) => Engine.RootObjects.Where(r => r.activeInHierarchy)
-        .SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).LastOrDefault(g => g.name == name);
-
     static void ClickButton(string name) => Find(name).GetComponent<Button>().onClick.Invoke();
 
     static JsonArray Batches(ServerProcess server, string route) =>

@@ -18,9 +18,6 @@ public class DailyTests : GameTest
     static long Ms(int y, int mo, int d, int h, int mi, int s) => (long)(new DateTime(y, mo, d, h, mi, s) - new DateTime(1970, 1, 1)).TotalMilliseconds;
     static long Now => TimeUtils.GetCurrentUTSeconds();
 
-    static GameObject Find(string name) => Engine.RootObjects.Where(r => r.activeInHierarchy)
-        .SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).LastOrDefault(g => g.name == name);
-
     /// <summary>Runs until the named object is up and started.</summary>
     static bool Shown(string name, float seconds = 3)
     {
@@ -30,7 +27,6 @@ public class DailyTests : GameTest
     }
 
     /// <summary>A tap on the named active object (or the given one), as the host gives it.</summary>
-    static void Click(string name) => Click(Find(name));
     static void Click(GameObject go)
     {
         foreach (var h in go.GetComponents<Component>().OfType<IPointerClickHandler>()) h.OnPointerClick(new PointerEventData(EventSystem.current));

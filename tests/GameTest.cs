@@ -89,6 +89,19 @@ public abstract class GameTest : IDisposable
         Engine.Run(60);
     }
 
+    /// <summary>The last active object of that name.</summary>
+    protected static GameObject Find(string name) =>
+        Engine.RootObjects.Where(r => r.activeInHierarchy).SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).LastOrDefault(g => g.name == name);
+
+    /// <summary>Clicks the named active object as the player does: its Button and click listeners.</summary>
+    protected static void Click(string name)
+    {
+        var go = Find(name);
+        Xunit.Assert.True(go != null, "no active " + name);
+        foreach (var h in go.GetComponents<Component>().OfType<UnityEngine.EventSystems.IPointerClickHandler>()) h.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+        Engine.Run(2);
+    }
+
     /// <summary>The text of the first active Text under the named active object.</summary>
     protected static string TextOf(string name) =>
         Engine.RootObjects.SelectMany(r => r.GetComponentsInChildren<Transform>()).FirstOrDefault(t => t.name == name)

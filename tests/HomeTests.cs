@@ -11,17 +11,6 @@ using Xunit;
 
 public class HomeTests : GameTest
 {
-    static GameObject Find(string name) =>
-        Engine.RootObjects.Where(r => r.activeInHierarchy).SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).LastOrDefault(g => g.name == name);
-
-    /// <summary>Clicks the named active object as the player does: its Button and click listeners.</summary>
-    static void Click(string name)
-    {
-        var go = Find(name);
-        Assert.True(go != null, "no active " + name);
-        foreach (var h in go.GetComponents<Component>().OfType<IPointerClickHandler>()) h.OnPointerClick(new PointerEventData(EventSystem.current));
-        Engine.Run(2);
-    }
 
     static string TopView => WindowManagerV2.GetTopView(ViewLayer.TopForce)?.Name;
     static float MainMusicVolume() =>
