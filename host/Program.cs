@@ -58,7 +58,7 @@ public static class Program
     }
 
     /// <summary>Runs one command; returns the seconds to wait before the next, or -1 to quit.</summary>
-    static float Run(string cmd)
+    public static float Run(string cmd)
     {
         if (cmd.Length == 0 || cmd.StartsWith("#")) return 0;
         var parts = cmd.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -73,7 +73,8 @@ public static class Program
             case "touch": Touch.Down(new Vector2(F(1), F(2))); return 0;
             case "drag": Touch.Move(new Vector2(F(1), F(2))); return 0;
             case "release": Touch.Up(); return 0;
-            case "click": Click(cmd.Substring(6).Trim()); return 0;
+            // NAME WORDS: a click where NAME's text draws those words (NAME is then the first word)
+            case "click": if (parts.Length > 2) ClickWords(Arg(1), Arg(2)); else Click(FindActive(Arg(1)), Arg(1)); return 0;
             // the text is the rest of the line after the name and one space, as typed (a name of spaces too)
             case "type": Type(Arg(1), cmd.Substring(Math.Min(cmd.Length, cmd.IndexOf(Arg(1), 4, StringComparison.Ordinal) + Arg(1).Length + 1))); return 0;
             default: Console.Out.WriteLine("unknown command: " + cmd); return 0;
@@ -94,11 +95,23 @@ public static class Program
         return n >= 0 ? found.ElementAtOrDefault(n) : found.LastOrDefault();
     }
 
-    static void Click(string name)
+    static void ClickWords(string name, string words)
     {
-        var go = FindActive(name);
+        var text = FindActive(name)?.GetComponentInChildren<Text>();
+        int at = text == null ? -1 : text.drawnText.IndexOf(words, StringComparison.Ordinal);
+        if (at < 0) { Console.Out.WriteLine("no words \"" + words + "\" on " + name); return; }
+        var c = text.cachedTextGenerator.characters[at + words.Length / 2];
+        var world = text.rectTransform.TransformPoint(new Vector3(c.cursorPos.x + c.charWidth / 2, c.cursorPos.y - text.fontSize / 2f));
+        var canvas = text.GetComponentInParent<Canvas>();
+        var cam = canvas != null && canvas.renderMode == RenderMode.ScreenSpaceCamera ? canvas.worldCamera : null;
+        Input.mousePosition = cam != null ? cam.WorldToScreenPoint(world) : world;
+        Click(text.gameObject, name, cam);
+    }
+
+    static void Click(GameObject go, string name, Camera cam = null)
+    {
         if (go == null) return;
-        var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+        var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition, pressEventCamera = cam };
         for (var t = go.transform; t != null; t = t.parent)
         {
             var comps = t.GetComponents<Component>();

@@ -128,13 +128,24 @@ public class PurchaseTests : GameTest
     }
 
     [Fact]
+    public void AClickOnTheVipTermsOpensThePageOfTheLinkUnderItAndNothingBesideTheLinks()
+    {
+        using (new ServerProcess())
+        {
+            StartGame();
+            int opened = Application.OpenedURLs.Count;
+            foreach (var words in new[] { "Privacy Policy", "Terms of Use", "Subscription" }) Program.Run("click TermsDescription " + words);
+            Assert.Equal(new[] { "http://policies.example/private-policy/", "http://terms.example/terms-of-service-2/" }, Application.OpenedURLs.Skip(opened));
+            AssertNoExceptions();
+        }
+    }
+
+    [Fact]
     public void APaidPlanEquipsTheVipCannonAndTheRewardViewCreditsItsCoinsAndDiamonds()
     {
         using (new ServerProcess())
         {
             StartGame();
-            View<CNBSubscribeVIPView>().GetComponentInChildren<LinkImageText>().onHrefClick.Invoke("PrivacyPolicy");
-            Assert.Equal("http://policies.example/private-policy/", Application.OpenedURLs.Last());
             StandardPurchasingModule.TestPayNext("cnb_subscribe_for_week_discount");
             Btn(View<CNBSubscribeVIPView>(), "SubscribeBtn").onClick.Invoke();
             Assert.True(CNBSubscribeVIPManager.Instance.IsSubscribing);
