@@ -71,8 +71,9 @@ public static class Program
             case "screen": Console.Out.Write(Screen()); Console.Out.Flush(); return 0;
             case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), Arg(1), true)); return 0;
             case "touch": Touch.Down(new Vector2(F(1), F(2))); return 0;
-            case "drag": Touch.Move(new Vector2(F(1), F(2))); return 0;
-            case "release": Touch.Up(); return 0;
+            case "drag": Touch.Move(new Vector2(F(1), F(2))); ToHeld<IDragHandler>((h, d) => h.OnDrag(d)); return 0;
+            case "release": Touch.Up(); ToHeld<IPointerUpHandler>((h, d) => h.OnPointerUp(d)); held = null; return 0;
+            case "press": Press(Arg(1)); return 0;
             // NAME WORDS: a click where NAME's text draws those words (NAME is then the first word)
             case "click": if (parts.Length > 2) ClickWords(Arg(1), Arg(2)); else Click(FindActive(Arg(1)), Arg(1)); return 0;
             // the text is the rest of the line after the name and one space, as typed (a name of spaces too)
@@ -101,17 +102,49 @@ public static class Program
         int at = text == null ? -1 : text.drawnText.IndexOf(words, StringComparison.Ordinal);
         if (at < 0) { Console.Out.WriteLine("no words \"" + words + "\" on " + name); return; }
         var c = text.cachedTextGenerator.characters[at + words.Length / 2];
-        var world = text.rectTransform.TransformPoint(new Vector3(c.cursorPos.x + c.charWidth / 2, c.cursorPos.y - text.fontSize / 2f));
-        var canvas = text.GetComponentInParent<Canvas>();
-        var cam = canvas != null && canvas.renderMode == RenderMode.ScreenSpaceCamera ? canvas.worldCamera : null;
-        Input.mousePosition = cam != null ? cam.WorldToScreenPoint(world) : world;
+        Input.mousePosition = ScreenPoint(text.transform, new Vector3(c.cursorPos.x + c.charWidth / 2, c.cursorPos.y - text.fontSize / 2f), out var cam);
         Click(text.gameObject, name, cam);
+    }
+
+    /// <summary>Where a point of an object's rect stands on screen, and the camera of its canvas (none for an overlay).</summary>
+    static Vector3 ScreenPoint(Transform t, Vector3 local, out Camera cam)
+    {
+        var canvas = t.GetComponentInParent<Canvas>();
+        cam = canvas != null && canvas.renderMode == RenderMode.ScreenSpaceCamera ? canvas.worldCamera : null;
+        var world = t.TransformPoint(local);
+        return cam != null ? cam.WorldToScreenPoint(world) : world;
+    }
+
+    // the object that a pressed finger holds, and the camera of its canvas
+    static GameObject held;
+    static Camera heldCamera;
+
+    static PointerEventData Pointer(Camera cam) => new PointerEventData(EventSystem.current) { position = Input.mousePosition, pressEventCamera = cam };
+
+    static void ToHeld<T>(Action<T, PointerEventData> call)
+    {
+        if (held != null) foreach (var h in held.GetComponents<Component>().OfType<T>()) call(h, Pointer(heldCamera));
+    }
+
+    /// <summary>The finger goes down on the object (or the nearest parent that takes it) and stays there until release.</summary>
+    static void Press(string name)
+    {
+        for (var t = FindActive(name)?.transform; t != null; t = t.parent)
+        {
+            if (!t.GetComponents<Component>().OfType<IPointerDownHandler>().Any()) continue;
+            Input.mousePosition = ScreenPoint(t, Vector3.zero, out heldCamera);
+            held = t.gameObject;
+            ToHeld<IPointerDownHandler>((h, d) => h.OnPointerDown(d));
+            Console.Out.WriteLine("pressed " + t.name);
+            return;
+        }
+        Console.Out.WriteLine("nothing to press on " + name);
     }
 
     static void Click(GameObject go, string name, Camera cam = null)
     {
         if (go == null) return;
-        var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition, pressEventCamera = cam };
+        var data = Pointer(cam);
         for (var t = go.transform; t != null; t = t.parent)
         {
             var comps = t.GetComponents<Component>();

@@ -5,7 +5,6 @@ using BelmeRix;
 using CNBData;
 using FennoTro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using GT = CNBData.CNBUpgradeManager.GameUpgradeType;
@@ -22,7 +21,6 @@ public class StoreTests : GameTest
     static void Press(Button b, int frames = 40) { b.onClick.Invoke(); Engine.Run(frames); }
     static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
     static CNBMainBottomUpgradeItem[] Items() => View<CNBMainBottomContainer>().GetComponentsInChildren<CNBMainBottomUpgradeItem>();
-    static PointerEventData P => new PointerEventData(EventSystem.current);
     static bool CoinPage(CNBDiamondStoreView s) => (bool)Field(s, "ShouldMoveToCoinView");
 
     static void Setup(Action set) { Bd.GameGuideTimes = 1; set(); CNBPrefsHelper.Instance.SaveToDisk(); Restart(); }
@@ -210,16 +208,15 @@ public class StoreTests : GameTest
         Assert.Equal("50", Txt(store, "Price"));
         Assert.Equal("Fire Speed + 5 BPS", Txt(store, "Des1"));
 
-        var trigger = Find(store, "TryArea").GetComponent<EventTrigger>();
-        Input.mousePosition = new Vector3(540, 300);
-        trigger.OnPointerDown(P);
+        Program.Run("press TryArea");
         Engine.Run(30);
         Assert.NotEmpty(Find(store, "BulletLaunch").GetComponentsInChildren<CNBBullet>());
-        Input.mousePosition = new Vector3(810, 300);
-        trigger.OnDrag(P);
+        Assert.False(Find(store, "TipToTry").gameObject.activeSelf);
+        Program.Run("drag 810 300");
         Engine.Run(30);
         Assert.True(Find(store, "ShowCannon").localPosition.x > 200);
-        trigger.OnPointerUp(P);
+        Program.Run("release");
+        Assert.True(Find(store, "TipToTry").gameObject.activeSelf);
 
         Press(Btn(store, "BuyBtn"));
         Assert.Equal(10, Data.Diamond);
