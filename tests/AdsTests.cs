@@ -37,7 +37,7 @@ public class AdsTests : GameTest
     }
 
     [Fact]
-    public void AVideoRevivesTheRoundAndAnotherPaysTheResultDoubleAndTheCoinLabelOpensTheAdLog()
+    public void AVideoRevivesTheRoundAndAnotherPaysTheResultDoubleAndTheCoinLabelOpensTheAdLogThatListsThatVideo()
     {
         using (new ServerProcess())
         {
@@ -69,6 +69,12 @@ public class AdsTests : GameTest
             Click("DoubleBtn");
             Assert.True(RunUntil(() => Data.Coin == coins + paid, 5));
             Assert.Equal(4, shown.Count);
+            // the open log view lists the video config and the watched video's stages
+            string log = TextOf("DebugEventLogView(Clone)");
+            Assert.Contains("\"placementId\"  : \"vz_reward_2\"", log);
+            Assert.Matches("PlayOK, adcolony, vz_reward_2</color>\n.*Impression, adcolony, vz_reward_2</color>\n.*Close, adcolony, vz_reward_2 reward:True", log);
+            Click("CloseBtn");
+            Assert.Null(Find("DebugEventLogView(Clone)"));
         }
         AssertNoExceptions();
     }

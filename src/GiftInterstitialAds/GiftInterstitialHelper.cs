@@ -1,5 +1,6 @@
 using System;
 using AdColony;
+using GiftUnityAdsHelper;
 
 namespace GiftInterstitialAds
 {
@@ -36,7 +37,9 @@ namespace GiftInterstitialAds
             this.place = place;
             this.callback = callback;
             InterstitialRequestXiLogger?.Invoke(Platform, PlacementKey, zoneId);
+            DebugEventLogManager.AddLog(new DebugLogModel(Platform, zoneId, AdLogStage.WillRequest, null, false));
             Ads.RequestInterstitialAd(zoneId, new AdOptions());
+            DebugEventLogManager.AddLog(new DebugLogModel(Platform, zoneId, AdLogStage.DidRequest, null, false));
         }
 
         private bool isPending(string adZoneId)
@@ -57,18 +60,22 @@ namespace GiftInterstitialAds
             {
                 if (!isPending(ad.ZoneId)) return;
                 InterstitialFillOKXiLogger?.Invoke(Platform, PlacementKey, ad.ZoneId);
+                DebugEventLogManager.AddLog(new DebugLogModel(Platform, ad.ZoneId, AdLogStage.LoadOK, null, false));
                 Ads.ShowAd(ad);
             };
             Ads.OnRequestInterstitialFailedWithZone += adZoneId =>
             {
                 if (!isPending(adZoneId)) return;
                 InterstitialFillFailXiLogger?.Invoke(Platform, PlacementKey, adZoneId, "no_fill", "load failed");
+                DebugEventLogManager.AddLog(new DebugLogModel(Platform, adZoneId, AdLogStage.LoadFailed, "load failed", false));
                 InterstitialEventLogger?.Invoke("interstitial_failed", "place", place, "platform", Platform);
                 finish(false);
             };
             Ads.OnOpened += ad =>
             {
                 if (!isPending(ad.ZoneId)) return;
+                DebugEventLogManager.AddLog(new DebugLogModel(Platform, ad.ZoneId, AdLogStage.PlayOK, null, false));
+                DebugEventLogManager.AddLog(new DebugLogModel(Platform, ad.ZoneId, AdLogStage.Impression, null, false));
                 InterstitialImpressionXiLogger?.Invoke(Platform, PlacementKey, ad.ZoneId);
                 InterstitialEventLogger?.Invoke("interstitial_show", "place", place, "platform", Platform);
             };
@@ -78,7 +85,9 @@ namespace GiftInterstitialAds
             };
             Ads.OnClosed += ad =>
             {
-                if (isPending(ad.ZoneId)) finish(true);
+                if (!isPending(ad.ZoneId)) return;
+                DebugEventLogManager.AddLog(new DebugLogModel(Platform, ad.ZoneId, AdLogStage.Close, null, false));
+                finish(true);
             };
         }
     }

@@ -1,10 +1,12 @@
+using System.Collections.Generic;
+
 namespace GiftUnityAdsHelper
 {
     public enum AdLogStage { WillRequest, DidRequest, LoadOK, LoadFailed, PlayOK, PlayFailed, Impression, Close, DEBUG }
 
     /// <summary>
-    /// The ad debug log switch, off until the game turns it on, and the configs that the debug
-    /// view shows.
+    /// The ad debug log switch, off until the game turns it on, and the configs and the ad events
+    /// (kept only while the log is on) that the debug view shows.
     /// </summary>
     public class DebugEventLogManager
     {
@@ -12,6 +14,7 @@ namespace GiftUnityAdsHelper
 
         public string videoConfigJson;
         public string interstitialConfigJson;
+        public List<DebugLogModel> logs = new List<DebugLogModel>();
 
         public static void EnableDebugLog()
         {
@@ -21,6 +24,14 @@ namespace GiftUnityAdsHelper
         public static bool isDebugLogEnabled()
         {
             return debugLogEnabled;
+        }
+
+        public static void AddLog(DebugLogModel log)
+        {
+            if (debugLogEnabled)
+            {
+                Singleton<DebugEventLogManager>.Instance.logs.Add(log);
+            }
         }
 
         public void SetVideoConfigWithPrettyPrintJson(string json)

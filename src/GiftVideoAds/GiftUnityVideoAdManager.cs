@@ -1,4 +1,5 @@
 using GiftUnityAdsHelper;
+using LitJson;
 
 namespace GiftVideoAds
 {
@@ -28,6 +29,10 @@ namespace GiftVideoAds
             // Version, window slide and network settings must all be set before Configure and
             // StartRequest, which begin requesting ads.
             Singleton<XiEventSystem.XiEventTracker>.Instance.ConfigSDKVersion(sdk_version);
+            // The ad debug view shows the config as given, pretty printed.
+            JsonWriter configWriter = new JsonWriter { PrettyPrint = true };
+            JsonMapper.ToJson(model, configWriter);
+            DebugEventLogController.ProvidePrettyPrintVideoConfigJson(configWriter.ToString());
             GiftVideoInitializationSDKModels sdks = model.SDKs;
 
             // Without management_config, the window slide is left at its existing value.

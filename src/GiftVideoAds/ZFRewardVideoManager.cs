@@ -71,6 +71,7 @@ namespace GiftVideoAds
         {
             if (readyZones.Count == 0)
             {
+                DebugEventLogManager.AddLog(new DebugLogModel(platform.ToString(), null, AdLogStage.PlayFailed, "no video ready"));
                 managerDelegate.videoWillStartPlayingWithPlatform(platform, null, "no video ready");
                 return;
             }
@@ -87,7 +88,9 @@ namespace GiftVideoAds
                 if (loadingZones.Contains(zoneId) || readyZones.Contains(zoneId) || !adColony.CanLoad(zoneId)) continue;
                 if (failures.TryGetValue(zoneId, out failed) && failed >= maxFailureCount) continue;
                 loadingZones.Add(zoneId);
+                DebugEventLogManager.AddLog(new DebugLogModel(GiftVideoAdType.adcolony.ToString(), zoneId, AdLogStage.WillRequest, null));
                 adColony.Load(zoneId);
+                DebugEventLogManager.AddLog(new DebugLogModel(GiftVideoAdType.adcolony.ToString(), zoneId, AdLogStage.DidRequest, null));
             }
         }
 
@@ -107,6 +110,7 @@ namespace GiftVideoAds
         public void videoLoaded(GiftVideoAdType platform, string placementId)
         {
             if (!zoneIds.Contains(placementId)) return;
+            DebugEventLogManager.AddLog(new DebugLogModel(platform.ToString(), placementId, AdLogStage.LoadOK, null));
             loadingZones.Remove(placementId);
             failures.Remove(placementId);
             if (!readyZones.Contains(placementId)) readyZones.Add(placementId);
@@ -116,6 +120,7 @@ namespace GiftVideoAds
         public void videoDidLoadFailed(GiftVideoAdType platform, string placementId, string error)
         {
             if (!zoneIds.Contains(placementId)) return;
+            DebugEventLogManager.AddLog(new DebugLogModel(platform.ToString(), placementId, AdLogStage.LoadFailed, error));
             loadingZones.Remove(placementId);
             int failed;
             failures.TryGetValue(placementId, out failed);
@@ -128,19 +133,27 @@ namespace GiftVideoAds
         public void videoWillStart(GiftVideoAdType platform, string placementId, string error)
         {
             if (!zoneIds.Contains(placementId)) return;
+            DebugEventLogManager.AddLog(new DebugLogModel(platform.ToString(), placementId, error == null ? AdLogStage.PlayOK : AdLogStage.PlayFailed, error));
             readyZones.Remove(placementId);
             managerDelegate.videoWillStartPlayingWithPlatform(platform, placementId, error);
             UpdateStatus();
             if (error != null) RequestMore();
         }
 
-        public void videoDidImpression(GiftVideoAdType platform, string placementId) { }
+        public void videoDidImpression(GiftVideoAdType platform, string placementId)
+        {
+            if (zoneIds.Contains(placementId)) DebugEventLogManager.AddLog(new DebugLogModel(platform.ToString(), placementId, AdLogStage.Impression, null));
+        }
 
         public void videoDidClick(GiftVideoAdType platform, string placementId) { }
 
         public void videoClosedWithReward(GiftVideoAdType platform, string placementId, bool receivedReward)
         {
             if (!zoneIds.Contains(placementId)) return;
+            DebugLogModel close = new DebugLogModel(platform.ToString(), placementId, AdLogStage.Close, null);
+            close.hasRewardAfterClosed = receivedReward;
+            close.BulidLogString();
+            DebugEventLogManager.AddLog(close);
             managerDelegate.videoDidFinishedWithPlatform(platform, placementId, receivedReward);
             RequestMore();
         }
