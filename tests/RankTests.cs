@@ -94,6 +94,18 @@ public class RankTests : GameTest
         return got;
     }
 
+    /// <summary>A round from the home screen scoring the given points, ended as the controller ends it when no revive is taken
+    /// (GameOver is internal); returns the game-over screen once its rank rows are built.</summary>
+    static BelmeRixOverResultView Round(int score)
+    {
+        WindowManager.GetView("HomeView/CNBHomeView").GetComponent<CNBHomeView>().EnterGame();
+        Assert.True(RunUntil(() => View<CNBScoreView>()?.GetComponentInChildren<Text>().text == "0", 2));
+        BelmeRixController.Instance.AddScore(score);
+        typeof(BelmeRixController).GetMethod("GameOver", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(BelmeRixController.Instance, new object[] { false, null });
+        Assert.True(Await(() => View<CNBResultRankItem>() != null));
+        return View<BelmeRixOverResultView>();
+    }
+
     [Fact]
     public void TheRankEntryShowsTheRankFetchedAtStartAndStaysHiddenForNewPlayersAndOffline()
     {
@@ -214,13 +226,7 @@ public class RankTests : GameTest
             Engine.Quit();
             Restart();
             StartGame();
-            WindowManager.GetView("HomeView/CNBHomeView").GetComponent<CNBHomeView>().EnterGame();
-            Assert.True(RunUntil(() => View<CNBScoreView>()?.GetComponentInChildren<Text>().text == "0", 2));
-            BelmeRixController.Instance.AddScore(1550);
-            // The round ends as the controller ends it when no revive is taken (GameOver is internal).
-            typeof(BelmeRixController).GetMethod("GameOver", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(BelmeRixController.Instance, new object[] { false, null });
-            Assert.True(Await(() => View<CNBResultRankItem>() != null));
-            var over = View<BelmeRixOverResultView>();
+            var over = Round(1550);
             var rows = over.GetComponentsInChildren<CNBResultRankItem>().Select(r => string.Join(" ", r.GetComponentsInChildren<Text>().Select(t => t.text))).Where(r => r.Length > 0);
             Assert.Equal(new[] { "4 Name4 1,700", "5 Name5 1,600", "6 Name6 1,500", "7 Name7 1,400", "11 Name11 1,000", "12 Name12 900" }, rows.Take(6));
             Assert.EndsWith("You 1,550", rows.Last());
@@ -231,6 +237,22 @@ public class RankTests : GameTest
             Assert.Equal(4, Rank.ResultLeaderBoardNearbyList[0].rank);
             Assert.Equal(6, Board().user_rank);
             Assert.Equal(1550, BelmeRixData.Instance.BestScore);
+        }
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void TheGameOverClimbEndsOnTheNewRankPastTheOvertakenRowsOneByOne()
+    {
+        Player(1);
+        using (Server(new[] { 12, 11, 10, 9, 8, 7, 6, 5, 2, 2, 2, 2 }, 1))
+        {
+            StartGame();
+            Btn(OpenRankView(), "BackBtn").onClick.Invoke();
+            Assert.True(RunUntil(() => View<CNBRankView>() == null, 3));
+            var climber = Round(3).GetComponentsInChildren<CNBResultRankItem>().Last();
+            Engine.RunSeconds(4);
+            Assert.Equal("9", climber.userRank.text);
         }
         AssertNoExceptions();
     }

@@ -59,6 +59,7 @@ namespace UnityEngine
             RunInvokes();
             RunCoroutines(Phase.Update);
             Each("LateUpdate");
+            Canvas.ForceUpdateCanvases();
             RunCoroutines(Phase.EndOfFrame);
             Input.EndFrame();
             foreach (var p in pendingDestroy.ToArray())

@@ -1,4 +1,5 @@
-// Stand-in for Unity's canvas side of the UI: Canvas, CanvasGroup, ICanvasRaycastFilter, RectTransformUtility, CanvasScaler, GraphicRaycaster. Nothing is drawn.
+// Stand-in for Unity's canvas side of the UI: Canvas, CanvasGroup, ICanvasRaycastFilter, RectTransformUtility, CanvasScaler, GraphicRaycaster,
+// VerticalLayoutGroup. Nothing is drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -13,7 +14,11 @@ namespace UnityEngine
         public bool overrideSorting;
         public Camera worldCamera;
         public float planeDistance = 100;
-        public static void ForceUpdateCanvases() { }
+        // Lays out the active layout groups, as Unity does before each frame is drawn.
+        public static void ForceUpdateCanvases()
+        {
+            foreach (var g in FindObjectsOfType<UI.VerticalLayoutGroup>()) g.SetLayout();
+        }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -66,4 +71,22 @@ namespace UnityEngine.UI
 
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : UIBehaviour { }
+
+    [RequireComponent(typeof(RectTransform))]
+    public class VerticalLayoutGroup : UIBehaviour
+    {
+        public float spacing;
+
+        // Places the active children one under another from the top of its rect, in sibling order, by their heights.
+        internal void SetLayout()
+        {
+            float y = ((RectTransform)transform).rect.yMax;
+            foreach (RectTransform child in transform)
+            {
+                if (!child.gameObject.activeSelf) continue;
+                child.anchoredPosition = new Vector2(child.anchoredPosition.x, y - child.sizeDelta.y * (1 - child.pivot.y));
+                y -= child.sizeDelta.y + spacing;
+            }
+        }
+    }
 }
