@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using CNBData;
 using CNBRank;
@@ -25,6 +26,29 @@ public class ClientTests : GameTest
             CNBRankManager.Instance.FetchLeaderBoardInfo(ok => board = ok, fail => { });
             Assert.True(RunUntil(() => board != null));
             Assert.Equal(1, board.user_rank);
+            Assert.Equal("12345", board.top_list[0].score_number_part);
+        }
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void AStoppedServerKeepsItsScoresInItsFileForTheNextStart()
+    {
+        var file = Path.Combine(Directory.CreateDirectory(DataDir).FullName, "server.json");
+        using (new ServerProcess(file))
+        {
+            StartGame();
+            bool uploaded = false;
+            CNBRankManager.Instance.UpdateUserScore(12345, ok => uploaded = true, fail => { });
+            Assert.True(RunUntil(() => uploaded));
+        }
+        Restart();
+        using (new ServerProcess(file))
+        {
+            StartGame();
+            LeaderBoardAPIOutput board = null;
+            CNBRankManager.Instance.FetchLeaderBoardInfo(ok => board = ok, fail => { });
+            Assert.True(RunUntil(() => board != null));
             Assert.Equal("12345", board.top_list[0].score_number_part);
         }
         AssertNoExceptions();

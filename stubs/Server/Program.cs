@@ -31,7 +31,8 @@ while (true)
     {
         answer = Error(400, e.Message, ref status);
     }
-    if (!string.IsNullOrEmpty(dataFile)) File.WriteAllText(dataFile, state.ToJsonString());
+    // a new file moved over the old one, so that a stop (the host kills the server) never leaves the state half written
+    if (!string.IsNullOrEmpty(dataFile)) { File.WriteAllText(dataFile + ".new", state.ToJsonString()); File.Move(dataFile + ".new", dataFile, true); }
     var bytes = Encoding.UTF8.GetBytes(answer.ToJsonString());
     try
     {

@@ -1,4 +1,4 @@
-// Stand-in for the Umeng analytics SDK (GA, Analytics): records each call in GA.Calls.
+// Stand-in for the Umeng analytics SDK (GA, Analytics): records each call in GA.Calls and prints it.
 using System.Collections.Generic;
 
 namespace Umeng
@@ -6,7 +6,7 @@ namespace Umeng
     public static class GA
     {
         public static readonly List<string> Calls = new List<string>();
-        internal static void Record(string call, params object[] args) { lock (Calls) Calls.Add(call + "(" + string.Join(", ", args) + ")"); }
+        internal static void Record(string call, params object[] args) { var text = call + "(" + string.Join(", ", args) + ")"; lock (Calls) Calls.Add(text); System.Console.Error.WriteLine("[Umeng] " + text); }
         public static void SetLogEnabled(bool enabled) => Record("SetLogEnabled", enabled);
         public static void StartWithAppKeyAndChannelId(string appKey, string channelId) => Record("StartWithAppKeyAndChannelId", appKey, channelId);
         public static void Event(string eventId, Dictionary<string, string> attributes) => Record("Event", eventId, string.Join(";", attributes));
