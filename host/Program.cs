@@ -169,7 +169,7 @@ public static class Program
         field.onEndEdit.Invoke(text);
     }
 
-    /// <summary>The renderer's stand-in: the active UI tree with each Text's text, Image sprite and Button state.</summary>
+    /// <summary>The renderer's stand-in: the active UI tree with each Text's text, Image sprite and Button state, and where each 2D body stands.</summary>
     public static string Screen()
     {
         var sb = new StringBuilder();
@@ -180,6 +180,17 @@ public static class Program
     static bool Print(Transform t, int depth, StringBuilder sb)
     {
         var line = new StringBuilder();
+        var collider = t.GetComponent<Collider2D>();
+        var cam = Camera.main;
+        if ((collider != null || t.GetComponent<Rigidbody2D>() != null) && cam != null)
+        {
+            // the centre in the pixels that touch and drag take, as the camera that sees the round shows it
+            var centre = collider != null ? t.TransformPoint(collider.offset) : t.position;
+            var p = cam.WorldToScreenPoint(centre);
+            line.Append(" @" + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y));
+            if (collider is CircleCollider2D circle)
+                line.Append(" r" + Mathf.RoundToInt(cam.WorldToScreenPoint(centre + Vector3.right * circle.radius * t.lossyScale.x).x - p.x));
+        }
         var text = t.GetComponent<Text>();
         if (text != null && text.enabled) line.Append(" \"" + text.text?.Replace("\n", "\\n") + "\"");
         var image = t.GetComponent<Image>();

@@ -43,7 +43,8 @@ public static class Scenes
     {
         new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule));
         var cam = new GameObject("Main Camera") { tag = "MainCamera" };
-        cam.AddComponent<Camera>();
+        // sees the round's 1920 canvas pixels high, 30 of them a world unit, as the screen's 1920
+        cam.AddComponent<Camera>().orthographicSize = 32;
         cam.transform.position = new Vector3(0, 0, -10);
     }
 }

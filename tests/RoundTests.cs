@@ -97,6 +97,22 @@ public class RoundTests : GameTest
     }
 
     [Fact]
+    public void TheScreenShowsWhereTheCannonAndEachBrickStandInThePixelsThatTouchTakes()
+    {
+        StartRound();
+        Program.Run("touch 540 300");
+        Engine.Run(18);
+        Program.Run("drag 300 300");
+        Engine.Run(30);
+        var screen = Program.Screen();
+        Assert.Matches(@"\n +Collider @300,\d+\n", screen);
+        // a brick's canvas pixels stand on the screen's, the round's middle at 540,960
+        foreach (var b in Bricks)
+            Assert.Contains($"CNBBrick(Clone) @{Mathf.RoundToInt(b.transform.localPosition.x) + 540},{Mathf.RoundToInt(b.transform.localPosition.y) + 960} r{Mathf.RoundToInt(((RectTransform)b.transform).sizeDelta.x / 2)}\n", screen);
+        AssertNoExceptions();
+    }
+
+    [Fact]
     public void HitsLowerTheNumberABrickAtZeroSplitsInHalvesTheSmallestDropCoinsAndTheLastOneLevelsUp()
     {
         StartRound(level: 3);
