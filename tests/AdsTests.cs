@@ -11,16 +11,6 @@ public class AdsTests : GameTest
 {
     static CNBDataMananger Data => CNBDataMananger.Instance;
 
-    /// <summary>A player past the guides at the given level, started with the server (the login brings the remote config and the videos load).</summary>
-    static void StartPlayer(int level)
-    {
-        BelmeRixData.Instance.GameLevel = level;
-        BelmeRixData.Instance.GameGuideTimes = 2;
-        CNBPrefsHelper.Instance.SaveToDisk();
-        Restart();
-        StartGame();
-    }
-
     static void EnterRound()
     {
         Click("EnterGame");

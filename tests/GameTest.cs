@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using CNBData;
 using UnityEngine;
 
 /// <summary>
@@ -88,6 +89,23 @@ public abstract class GameTest : IDisposable
         Xunit.Assert.True(RunUntil(() => WindowManager.GetView("HomeView/CNBHomeView") != null, 30), "the home view never opened");
         Engine.Run(60);
     }
+
+    /// <summary>A player past the guides, at the given level and diamonds, starts the program.</summary>
+    protected static void StartPlayer(int level, int diamonds = 0)
+    {
+        BelmeRixData.Instance.GameLevel = level;
+        BelmeRixData.Instance.GameGuideTimes = 2;
+        CNBDataMananger.Instance.Diamond = diamonds;
+        CNBPrefsHelper.Instance.SaveToDisk();
+        Restart();
+        StartGame();
+    }
+
+    /// <summary>The first component of that type in the scene, active or not.</summary>
+    protected static T View<T>() where T : Component => Engine.RootObjects.SelectMany(r => r.GetComponentsInChildren<T>()).FirstOrDefault();
+
+    /// <summary>The named button under a view.</summary>
+    protected static UnityEngine.UI.Button Btn(Component under, string name) => under.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == name);
 
     /// <summary>The last active object of that name.</summary>
     protected static GameObject Find(string name) =>

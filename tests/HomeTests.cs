@@ -16,16 +16,6 @@ public class HomeTests : GameTest
     static float MainMusicVolume() =>
         SoundManager.GetAudio(((System.Collections.Generic.Dictionary<string, int>)typeof(HQSound).GetField("playing", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))["CNBMainBgAudio"]).volume;
 
-    static void StartPlayer(int level, int diamonds = 0)
-    {
-        BelmeRixData.Instance.GameLevel = level;
-        BelmeRixData.Instance.GameGuideTimes = 2;
-        CNBDataMananger.Instance.Diamond = diamonds;
-        CNBPrefsHelper.Instance.SaveToDisk();
-        Restart();
-        StartGame();
-    }
-
     [Fact]
     public void SettingsFlipTheSavedFlagsAndVolumesKeepThemAfterARestartAndMailFeedbackWithoutTheServer()
     {

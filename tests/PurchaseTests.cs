@@ -10,8 +10,6 @@ using Xunit;
 
 public class PurchaseTests : GameTest
 {
-    static T View<T>() where T : Component => Engine.RootObjects.SelectMany(r => r.GetComponentsInChildren<T>()).FirstOrDefault();
-    static Button Btn(Component under, string name) => under.GetComponentsInChildren<Button>().First(b => b.name == name);
     static CNBDataMananger Data => CNBDataMananger.Instance;
 
     static CNBDiamondStoreView OpenStore()

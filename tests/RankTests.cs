@@ -16,8 +16,6 @@ using Xunit;
 
 public class RankTests : GameTest
 {
-    static T View<T>() where T : Component => Engine.RootObjects.SelectMany(r => r.GetComponentsInChildren<T>()).FirstOrDefault();
-    static Button Btn(Component under, string name) => under.GetComponentsInChildren<Button>().First(b => b.name == name);
     static CNBRankManager Rank => CNBRankManager.Instance;
 
     /// <summary>Runs frames until the condition holds, giving the server stand-in up to 10 s of real time to answer.</summary>

@@ -9,8 +9,7 @@ using Xunit;
 
 public class RoundScreenTests : GameTest
 {
-    static T View<T>() where T : Component => Engine.RootObjects.SelectMany(r => r.GetComponentsInChildren<T>()).FirstOrDefault(v => v.gameObject.activeInHierarchy);
-    static Button Btn(Component under, string name) => under.GetComponentsInChildren<Button>().First(b => b.name == name);
+    new static T View<T>() where T : Component => Engine.RootObjects.SelectMany(r => r.GetComponentsInChildren<T>()).FirstOrDefault(v => v.gameObject.activeInHierarchy);
     static BelmeRixController Round => BelmeRixController.Instance;
     static CNBDataMananger Data => CNBDataMananger.Instance;
 
@@ -23,12 +22,7 @@ public class RoundScreenTests : GameTest
     /// <summary>A player at this level with these diamonds starts the game, closes the VIP offer if it pops and starts a round.</summary>
     static void Play(int level = 1, int diamonds = 0)
     {
-        BelmeRixData.Instance.GameLevel = level;
-        BelmeRixData.Instance.GameGuideTimes = 2;
-        Data.Diamond = diamonds;
-        CNBPrefsHelper.Instance.SaveToDisk();
-        Restart();
-        StartGame();
+        StartPlayer(level, diamonds);
         if (View<CNBSubscribeVIPView>() != null) Press(Btn(View<CNBSubscribeVIPView>(), "BackBtn"), 30);
         WindowManager.GetView("HomeView/CNBHomeView").GetComponent<CNBHomeView>().EnterGame();
         Assert.True(RunUntil(() => View<CNBScoreView>() != null && View<CNBHomeView>() == null, 3));

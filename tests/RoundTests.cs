@@ -17,12 +17,7 @@ public class RoundTests : GameTest
     /// <summary>A player past the swipe guide, at the given level and diamonds, swipes the home screen's start area.</summary>
     static void StartRound(int level = 1, int diamonds = 0)
     {
-        BelmeRixData.Instance.GameLevel = level;
-        BelmeRixData.Instance.GameGuideTimes = 2;
-        CNBDataMananger.Instance.Diamond = diamonds;
-        CNBPrefsHelper.Instance.SaveToDisk();
-        Restart();
-        StartGame();
+        StartPlayer(level, diamonds);
         var enter = Engine.RootObjects.SelectMany(r => r.GetComponentsInChildren<Button>()).First(b => b.name == "EnterGame");
         enter.OnPointerClick(new PointerEventData(EventSystem.current));
         Assert.True(RunUntil(() => Bricks.Count > 0, 3));

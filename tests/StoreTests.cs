@@ -14,9 +14,8 @@ public class StoreTests : GameTest
     static CNBDataMananger Data => CNBDataMananger.Instance;
     static BelmeRixData Bd => MonoSingleton<BelmeRixData>.Instance;
     static CNBSkinManager Skins => CNBSkinManager.Instance;
-    static T View<T>() where T : Component => Engine.RootObjects.SelectMany(r => r.GetComponentsInChildren<T>()).FirstOrDefault();
     static Transform Find(Component under, string name) => under.GetComponentsInChildren<Transform>(true).First(t => t.name == name);
-    static Button Btn(Component under, string name) => Find(under, name).GetComponent<Button>();
+    new static Button Btn(Component under, string name) => Find(under, name).GetComponent<Button>();
     static string Txt(Component under, string name) => Find(under, name).GetComponent<Text>().text;
     static void Press(Button b, int frames = 40) { b.onClick.Invoke(); Engine.Run(frames); }
     static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
