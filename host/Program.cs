@@ -181,8 +181,7 @@ public static class Program
     {
         var line = new StringBuilder();
         var collider = t.GetComponent<Collider2D>();
-        var cam = Camera.main;
-        if ((collider != null || t.GetComponent<Rigidbody2D>() != null) && cam != null)
+        if ((collider != null || t.GetComponent<Rigidbody2D>() != null) && Camera.main is Camera cam)
         {
             // the centre in the pixels that touch and drag take, as the camera that sees the round shows it
             var centre = collider != null ? t.TransformPoint(collider.offset) : t.position;
