@@ -24,13 +24,14 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         }
 
         public Action<Vector2> OnShakePositionChanged;
-        // The scene's presets: one per brick size (named "<size>Shake" by the callers), the strongest last.
+        // The scene's presets: one per brick size (named "<size>Shake" by the callers), the strongest last. Strengths are in
+        // world units: 4 to 16 of the round's canvas pixels, 30 of which make a unit (BelmeRixView's scale).
         public List<ShakePreset> ShakePresets = new List<ShakePreset>
         {
-            new ShakePreset { name = "SShake", Strength = 4, Duration = 0.15f },
-            new ShakePreset { name = "MShake", Strength = 8, Duration = 0.2f },
-            new ShakePreset { name = "LShake", Strength = 12, Duration = 0.25f },
-            new ShakePreset { name = "XLShake", Strength = 16, Duration = 0.3f },
+            new ShakePreset { name = "SShake", Strength = 4 / 30f, Duration = 0.15f },
+            new ShakePreset { name = "MShake", Strength = 8 / 30f, Duration = 0.2f },
+            new ShakePreset { name = "LShake", Strength = 12 / 30f, Duration = 0.25f },
+            new ShakePreset { name = "XLShake", Strength = 16 / 30f, Duration = 0.3f },
         };
         ShakePreset current;
         float elapsed;
