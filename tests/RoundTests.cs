@@ -12,7 +12,7 @@ public class RoundTests : GameTest
     static BelmeRixController Round => BelmeRixController.Instance;
     static float GunX => CNBGunCarriage.Instance.transform.localPosition.x;
     static List<CNBBrick> Bricks => CNBBrickLauncher.Instance.GetComponentsInChildren<CNBBrick>().ToList();
-    static bool Shown(string view) => Engine.RootObjects.Where(r => r.activeInHierarchy).SelectMany(r => r.GetComponentsInChildren<Transform>()).Any(t => t.name == view + "(Clone)");
+    static bool Shown(string view) => Find(view + "(Clone)") != null;
 
     /// <summary>A player past the swipe guide, at the given level and diamonds, swipes the home screen's start area.</summary>
     static void StartRound(int level = 1, int diamonds = 0)
