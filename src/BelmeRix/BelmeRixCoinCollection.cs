@@ -127,7 +127,9 @@ namespace BelmeRix {
             if (_appearTime != 0 && TimeUtils.GetCurrentUTCMilliSeconds() - _appearTime >= BelmeRixDataSetting.CoinCollectionExitTime * 1000) {
                 _appearTime = 0;
                 StartCoroutine(CoinImageFlash(_allObjects["CoinImage"].GetComponent<Image>(), () => {
-                    TrashMan.despawn(gameObject);
+                    if (gameObject.layer != BelmeRixController.CNBIsolateLayer) {
+                        TrashMan.despawn(gameObject);
+                    }
                 }));
             }
         }
