@@ -57,6 +57,9 @@ public class RoundScreenTests : GameTest
         Play(1);
         Round.AddScore(42);
         LevelUp();
+        // a second smallest brick broken in the same frame clears no second level
+        Call("ChangeUpGradeProcess", 1);
+        Assert.Equal(2, BelmeRixData.Instance.GameLevel);
         Assert.True(RunUntil(() => View<CNBLevelUpView>() != null, 2));
         var view = View<CNBLevelUpView>();
         Engine.Step();

@@ -404,7 +404,7 @@ namespace BelmeRix
 			// infinite or NaN fraction.
 			CurUpGradeProcess += dealtCount * 1.0f / MonoSingleton<CNBBrickLauncher>.Instance.MaxSmallBrickCount;
 			_curUpGradeProcessBrickCount += dealtCount;
-			if (_curUpGradeProcessBrickCount >= MonoSingleton<CNBBrickLauncher>.Instance.MaxSmallBrickCount)
+			if (_curUpGradeProcessBrickCount >= MonoSingleton<CNBBrickLauncher>.Instance.MaxSmallBrickCount && CurGameStatus != BelmeRixStatus.UpGrade)
 			{
 				LevelUpGrade();
 			}
@@ -600,9 +600,9 @@ namespace BelmeRix
 								// Only a ball with no splits left drops a coin and counts toward
 								// level progress, so progress measures the smallest balls
 								// destroyed.
-								MonoSingleton<BelmeRixCoinCollectionLauncher>.Instance.Launch(position);
 								Loom.QueueOnMainThread(() =>
 								{
+									MonoSingleton<BelmeRixCoinCollectionLauncher>.Instance.Launch(position);
 									MonoSingleton<CNBBrickLauncher>.Instance.AfterSmallBricksCrash();
 									ChangeUpGradeProcess(1);
 								});
