@@ -80,7 +80,7 @@ namespace BelmeRix
         {
             // Only the first touch during the Guide state counts; after ResumeGame the state is
             // Gaming and further touches do nothing here.
-            if (BelmeRixController.Instance.CurGameStatus == BelmeRixStatus.Guide)
+            if (!_canDrag && BelmeRixController.Instance.CurGameStatus == BelmeRixStatus.Guide)
             {
                 _canDrag = true;
                 var position = downEvent.Finger.Position;
