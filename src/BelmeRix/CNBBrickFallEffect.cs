@@ -56,6 +56,7 @@ namespace BelmeRix
 				emissionModule.SetBurst (0, new ParticleSystem.Burst (0, (short)9));
 				break;
 			}
+			mainModule.startLifetime = lifetimeCurveMMCurve;
 			GetComponent<ParticleSystem> ().Play ();
 		}
 	}

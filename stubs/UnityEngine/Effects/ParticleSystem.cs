@@ -26,7 +26,7 @@ namespace UnityEngine
         public struct MainModule
         {
             internal ParticleSystem ps;
-            public MinMaxCurve startLifetime => ps.lifetime;
+            public MinMaxCurve startLifetime { get => ps.lifetime; set => ps.lifetime = value; }
             public float simulationSpeed { get => ps.simulationSpeed; set => ps.simulationSpeed = value; }
             public float startSpeedMultiplier { get => ps.speed; set => ps.speed = value; }
             public MinMaxCurve startSize { get => ps.size; set => ps.size = value.constantMax; }
