@@ -16,6 +16,7 @@ public class CNBGunCarriageMoveController : BelmeRixBaseObject
     private float _targetPositionX;
     private float _smoothTime;
     private Transform _transform;
+    private CNBGunCarriageHolder _holder;
 
     Vector3 gunPos;
 
@@ -32,6 +33,7 @@ public class CNBGunCarriageMoveController : BelmeRixBaseObject
         fingerUpDetector.MessageTarget = gameObject;
 
         _transform = transform;
+        _holder = GetComponent<CNBGunCarriageHolder>();
 
         // Width measured in design units, scaled by height. Example: 1080x1920 screen with design
         // height 1280 gives scale 1.5, width 720, adjust 720/1080 = 0.667.
@@ -121,7 +123,14 @@ public class CNBGunCarriageMoveController : BelmeRixBaseObject
             float newPositionX = Mathf.SmoothDamp(currentPositionX, _targetPositionX, ref _curVelocity, _smoothTime, Mathf.Infinity, deltaTime);
             _transform.DOLocalMoveX(newPositionX, deltaTime);
             // Passes the per-frame delta so the model can animate its wheels.
-            CNBGunCarriage.Instance.DragMove(newPositionX - currentPositionX, false);
+            if (_holder != null)
+            {
+                _holder.DragMove(newPositionX - currentPositionX, false);
+            }
+            else
+            {
+                CNBGunCarriage.Instance.DragMove(newPositionX - currentPositionX, false);
+            }
         }
     }
 }
