@@ -50,8 +50,8 @@ namespace BelmeRix
                     sequence.Append(transform.DOScale(0.4f, 0.5f).From().SetEase(Ease.OutCirc));
                     break;
                 case CNBBrick.CNBBrickSize.L:
-                    // L keeps whatever scale the object already has, so it relies on prefab scale
-                    // one.
+                    // L uses scale one.
+                    transform.localScale = Vector3.one;
                     sequence.Append(transform.DOScale(0.5f, 0.5f).From().SetEase(Ease.OutCirc));
                     break;
                 case CNBBrick.CNBBrickSize.XL:
