@@ -192,7 +192,7 @@ namespace CNBData
             {
 
                 // This value is already multiplied by BaseBulletFirePower. GetGamingCurFirePower
-                // multiplies by it again.
+                // does not multiply by it again.
                 return CNBUpgradeManager.Instance.CurPowerProperty() * BelmeRix.BelmeRixDataSetting.BaseBulletFirePower;
             }
         }
@@ -353,7 +353,7 @@ namespace CNBData
         {
             // Skin bonus is a percentage, so FirePower 20 scales by 1.2. It throws if
             // CurrentCannonIDIndex is not a key in CannonConditionDic.
-            float power = CurFirePower * (1 + CNBSkinManager.Instance.CannonConditionDic[CNBDataMananger.Instance.CurrentCannonIDIndex].FirePower * 0.01f) * BelmeRix.BelmeRixDataSetting.BaseBulletFirePower;
+            float power = CurFirePower * (1 + CNBSkinManager.Instance.CannonConditionDic[CNBDataMananger.Instance.CurrentCannonIDIndex].FirePower * 0.01f);
             return power;
         }
         #endregion
