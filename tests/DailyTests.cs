@@ -141,6 +141,20 @@ public class DailyTests : GameTest
     }
 
     [Fact]
+    public void TasksCheckedBeforeTheServerTimeStillStartANewDayFromZero()
+    {
+        StartGame();
+        RemoteConfig();
+        Daily.SetCurrentTime(Ms(2024, 5, 1, 12, 0, 0));
+        Daily.DailyPlayTimes = 3;
+        Relaunch();
+        Assert.False(Daily.CanShowDailyTasks());
+        Daily.SetCurrentTime(Ms(2024, 5, 2, 9, 0, 0));
+        Assert.Equal(0, Daily.DailyPlayTimes);
+        AssertNoExceptions();
+    }
+
+    [Fact]
     public void AfterTenMinutesAwayTheOfflineCoinsAreOfferedAndCollected()
     {
         StartGame();

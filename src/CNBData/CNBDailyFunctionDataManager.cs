@@ -121,8 +121,8 @@ namespace CNBData
             get { return GetValue(UNITY_CNB_DAILY_TASKS_SCORE, 0); }
             set
             {
-                // While quests are not allowed, counter writes are dropped entirely, including the
-                // zeroing done at the daily reset.
+                // While quests are not allowed, counter writes are dropped, except the zeroing done
+                // at the daily reset.
                 if (!canShowDailyTasks)
                 {
                     return;
@@ -419,11 +419,14 @@ namespace CNBData
                 // These go through the property setters, so OnCompleteTask fires and each counter
                 // re-runs its status check against the new snapshot.
                 DailyTaskCompleteTimes = 0;
+                var canShowBeforeReset = canShowDailyTasks;
+                canShowDailyTasks = true;
                 DailyScore = 0;
                 DailyBlastBalls = 0;
                 DailyCompleteLevels = 0;
                 DailyPlayTimes = 0;
                 DailySpinTimes = 0;
+                canShowDailyTasks = canShowBeforeReset;
                 // Status is reset after the counters. Otherwise the zero writes could be checked
                 // against the previous day's slots.
                 DailyTaskStatus = InitialDailyTaskStatus;
