@@ -55,15 +55,15 @@ namespace CNBData
                         this.DiamondSpinCost = diamond_spin.cost;
                     }
                     EffectRequirementConfig effect_requirement = spin_config.effect_requirement;
+                    if (effect_requirement != null)
+                    {
+                        this.SpinShowLevel = effect_requirement.level;
+                    }
                     // Without a requirement block the wheel is shown at once. With one, the
                     // current level and day must both reach it, and SpinShowLevel is taken from it
-                    // only then.
+                    // in every case.
                     if ((effect_requirement == null) || ((MonoSingleton<BelmeRixData>.Instance.GameLevel >= effect_requirement.level) && (Singleton<CNBDataMananger>.Instance.GameDay >= effect_requirement.day)))
                     {
-                        if (effect_requirement != null)
-                        {
-                            this.SpinShowLevel = effect_requirement.level;
-                        }
                         this._isSpinReady = true;
                         if (this.OnSpinShowStateChange != null)
                         {
