@@ -103,6 +103,10 @@ public class StoreTests : GameTest
             Data.SetCurDayFreeUpgradeTimes("nature", 0);
             Bd.GameLevel = 2;
             Assert.Equal(GT.none, m.GetVideoGameUpgradeType());
+            // fire speed, the only candidate at speed level 1, was offered last: no offer, no throw
+            Bd.GameLevel = 3;
+            Bd.CurSpeedLevel = 1;
+            Assert.Equal(GT.none, m.GetVideoGameUpgradeType());
         }
         AssertNoExceptions();
     }

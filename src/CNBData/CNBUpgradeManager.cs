@@ -255,17 +255,22 @@ namespace CNBData
 								}
 								dictionary.Remove(gameUpgradeType4.ToString());
 								// The default given to Grab is a uniformly random remaining key.
-								// If removal empties the dictionary, Random.Range(0,0) returns 0
-								// and ToList()[0] throws.
-								gameUpgradeType = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), CNBHitTarggetByWeightUtil.Grab(dictionary, dictionary.ToList()[Random.Range(0, dictionary.Count)].Key));
+								// If removal empties the dictionary, no type is offered.
+								if (dictionary.Count > 0)
+								{
+									gameUpgradeType = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), CNBHitTarggetByWeightUtil.Grab(dictionary, dictionary.ToList()[Random.Range(0, dictionary.Count)].Key));
+								}
 							}
 							else
 							{
-								// Both distinct previous types are removed, so at least two other
-								// candidates must remain eligible.
+								// Both distinct previous types are removed. If no other candidate
+								// remains eligible, no type is offered.
 								dictionary.Remove(gameUpgradeType3.ToString());
 								dictionary.Remove(gameUpgradeType2.ToString());
-								gameUpgradeType = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), CNBHitTarggetByWeightUtil.Grab(dictionary, dictionary.ToList()[Random.Range(0, dictionary.Count)].Key));
+								if (dictionary.Count > 0)
+								{
+									gameUpgradeType = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), CNBHitTarggetByWeightUtil.Grab(dictionary, dictionary.ToList()[Random.Range(0, dictionary.Count)].Key));
+								}
 							}
 						}
 					}
