@@ -57,7 +57,7 @@ namespace CNBRank
             var loading = Instantiate(AssetUtils.GetView("Animation/FennoTroLoadingWidget"), this.transform);
             Singleton<CNBRankManager>.Instance.FetchLeaderBoardInfo((onSuccess) =>
             {
-                // The loading widget is destroyed only on success.
+                // The loading widget is destroyed once the request returns, on success or failure.
                 Destroy(loading);
                 Singleton<CNBRankManager>.Instance.CurUserRank = onSuccess.user_rank;
                 if (onSuccess.nearby_list.Count > 0)
@@ -98,6 +98,7 @@ namespace CNBRank
                 }
             }, onFail =>
             {
+                Destroy(loading);
             });
         }
 
