@@ -10,7 +10,7 @@ namespace CNBRoot
         {
             // -720 degrees per second, repeated forever, on unscaled time so it keeps spinning
             // while paused.
-            transform.DORotate(new Vector3(0, 0, -720), 1f, RotateMode.Fast).SetEase(Ease.Linear).SetLoops(-1).SetUpdate(true);
+            transform.DORotate(new Vector3(0, 0, -720), 1f, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1).SetUpdate(true);
         }
     }
 }
