@@ -108,7 +108,10 @@ namespace FennoTro
             {
                 // Without animation the sign still shrinks to 0 over 0.11 s, but only when hiding;
                 // a show request makes it clickable while leaving its scale unchanged.
-                addImg.transform.DOScale(0, 0.11f);
+                if (!show)
+                {
+                    addImg.transform.DOScale(0, 0.11f);
+                }
             }
         }
 
