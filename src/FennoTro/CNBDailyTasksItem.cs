@@ -102,8 +102,9 @@ namespace FennoTro
                         progressImg.gameObject.SetActive(false);
                         progressBgImg.sprite = claimImgAsset;
                         getRewardBtn.interactable = true;
-                        // A listener is added each time this branch runs, so every Complete
-                        // refresh stacks another handler on the same button.
+                        // Earlier handlers are cleared first, so repeated Complete refreshes leave
+                        // a single handler on the button.
+                        getRewardBtn.onClick.RemoveAllListeners();
                         getRewardBtn.onClick.AddListener(() =>
                         {
                             var gameDay = Singleton<CNBDataMananger>.Instance.GameDay;
