@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using CNBData;
 using UnityEngine;
 
@@ -44,11 +45,11 @@ namespace FennoTro
                     }
                     else if (string.Equals(header,"Condition"))
                     {
-                        dailyTasksItemModel.Condition = float.Parse(record.GetField(header));
+                        dailyTasksItemModel.Condition = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header,"Reward"))
                     {
-                        dailyTasksItemModel.Reward = float.Parse(record.GetField(header));
+                        dailyTasksItemModel.Reward = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
 
                 }
