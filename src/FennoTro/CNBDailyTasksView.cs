@@ -148,7 +148,8 @@ namespace FennoTro
                     chestClickObj.GetComponent<Image>().sprite =
                         CNBSpriteLoadHelper.LoadSprite("DailyTasks", CNBDailyTasksItem.claimImgPath);
                     chestClickText.text = "Claim";
-                    // As with task rows, the claim listener is added on every Complete refresh.
+                    // As with task rows, earlier claim listeners are cleared before one is added.
+                    getBtn.onClick.RemoveAllListeners();
                     getBtn.onClick.AddListener(() =>
                     {
                         var gameDay = Singleton<CNBDataMananger>.Instance.GameDay;
