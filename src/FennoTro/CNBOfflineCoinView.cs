@@ -197,6 +197,8 @@ namespace FennoTro
                 // on, a network tip is shown and nothing is paid.
                 if (!CNBGlobalFunctionSwitchManager.Instance.OfflineNoAdsSwitcher)
                 {
+                    //按钮失效
+                    HasClickBtn();
                     AfterClickCollectCoins(coin);
                 }
                 else
