@@ -87,11 +87,11 @@ namespace FennoTro
         public void GameOverResult()
         {
             //每个15级背景进度条奖励reset
-            Init(MonoSingleton<BelmeRixData>.Instance.GameLevel / 15);
+            Init((MonoSingleton<BelmeRixData>.Instance.GameLevel - 1) / 15);
 
-            // A remainder of 0 at levels 15 and 30 leaves the bar empty, so the curLevel > 14
-            // branch can never be taken here.
-            curLevel = MonoSingleton<BelmeRixData>.Instance.GameLevel % 15;
+            // An exact multiple of 15 maps to 15 instead of 0, so the bar is full and all
+            // trophies are lit on the last level of a block.
+            curLevel = MonoSingleton<BelmeRixData>.Instance.GameLevel % 15 == 0 ? 15 : MonoSingleton<BelmeRixData>.Instance.GameLevel % 15;
             if (curLevel > 4)
             {
                 rewardBg2.sprite = HasGotRewardBg;
