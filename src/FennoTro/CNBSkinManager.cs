@@ -182,6 +182,7 @@ namespace FennoTro
 			MonoSingleton<BelmeRixData>.Instance.OnGameLevelChange += OnGameLevelChange;
 
 			//检查最新数据进行同步解锁
+			CheckFestival();
 			OnPlayGameChange();
 			// These direct calls catch up on progress the player already reached before the
 			// handlers were attached.
