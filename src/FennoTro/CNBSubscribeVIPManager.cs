@@ -291,9 +291,10 @@ namespace FennoTro
 			{
 				return true;
 			}
-			// Next day counts only once the local hour reaches DailyRefreshTime. With 8, a reset
-			// at 23:00 is refreshed again at 08:00 the next day, not at midnight.
-			if (curDateTime.DayOfYear - d.DayOfYear == 1 && curDateTime.Hour >= DailyRefreshTime)
+			// Next day counts once the local hour reaches DailyRefreshTime, or at once if the last
+			// reset was before that hour. With 8, a reset at 23:00 is refreshed again at 08:00 the
+			// next day, not at midnight.
+			if (curDateTime.DayOfYear - d.DayOfYear == 1 && (curDateTime.Hour >= DailyRefreshTime || d.Hour < DailyRefreshTime))
 			{
 				return true;
 			}
