@@ -93,9 +93,9 @@ namespace FennoTro
                 }
             }
             else {
-                // Without animation the icon still shrinks over 0.11 seconds, whatever show is;
-                // only interactable follows show.
-                addImg.transform.DOScale(0, 0.11f);
+                // Without animation the icon scales over 0.11 seconds to full size when shown
+                // and to zero when hidden.
+                addImg.transform.DOScale(show ? 1 : 0, 0.11f);
             }
         }
         public void DiamondScaleAnimation() {
