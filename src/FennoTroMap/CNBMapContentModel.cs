@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using CNBData;
 using static CNBData.CNBSpinDataManager;
 
@@ -52,9 +53,9 @@ namespace FennoTroMap
                     }
                     else if (string.Equals(key, "Count"))
                     {
-                        // float.Parse uses the current culture, so a decimal point may be read
-                        // differently depending on device locale.
-                        curConfigItem.Count = float.Parse(record.GetField(key));
+                        // float.Parse uses the invariant culture, so a decimal point is read
+                        // the same regardless of device locale.
+                        curConfigItem.Count = float.Parse(record.GetField(key), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(key, "ContentDesc"))
                     {
@@ -62,11 +63,11 @@ namespace FennoTroMap
                     }
                     else if(string.Equals(key, "WeightNormal"))
                     {
-                        curConfigItem.WeightNormal = float.Parse(record.GetField(key));
+                        curConfigItem.WeightNormal = float.Parse(record.GetField(key), CultureInfo.InvariantCulture);
                     }
                     else if(string.Equals(key, "WeightSpecial"))
                     {
-                        curConfigItem.WeightSpecial = float.Parse(record.GetField(key));
+                        curConfigItem.WeightSpecial = float.Parse(record.GetField(key), CultureInfo.InvariantCulture);
                     }
                 }
 
