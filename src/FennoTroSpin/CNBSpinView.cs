@@ -300,6 +300,10 @@ namespace FennoTroSpin
             go.GetComponent<CNBSpinConfirmRewardView>().Init(model);
             go.GetComponent<CNBSpinConfirmRewardView>().AfterCloseView = () =>
             {
+                if (this == null)
+                {
+                    return;
+                }
                 // The start point is read when the confirm view closes, so the wheel must still
                 // have an item of this type.
                 CNBSpinContentItem spinItem = _cnbSpinContentHolder.FindSpinItem(model.ContentType).GetComponent<CNBSpinContentItem>();
