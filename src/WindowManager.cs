@@ -87,10 +87,12 @@ public class WindowManager : MonoBehaviour {
 		GameObject window;
 		windows.TryGetValue (distance, out window);
 		if (window != null) {
-			// GetComponentsInChildren includes the canvas's own Transform, so the surface itself
-			// is passed to CloseView and destroyed too.
+			// GetComponentsInChildren includes the canvas's own Transform, so it is skipped to
+			// keep the surface itself alive.
 			foreach (Transform t in window.GetComponentsInChildren<Transform>()) {
-				CloseView(t.gameObject);
+				if (t != window.transform) {
+					CloseView(t.gameObject);
+				}
 			}
 		}
 	}
@@ -139,6 +141,7 @@ public class WindowManager : MonoBehaviour {
 	/// </summary>
 	private static void DestroyView(GameObject go)
 	{
+		Transform parent = go.transform.parent;
 		if (Application.isPlaying)
 		{
 			GameObject.Destroy(go);
@@ -148,7 +151,7 @@ public class WindowManager : MonoBehaviour {
 			GameObject.DestroyImmediate(go);
 		}
 		GameObject window;
-		if (windows.TryGetValue(PopUpWindowDistance, out window) && window.transform != null && window.transform.childCount == 1) {
+		if (windows.TryGetValue(PopUpWindowDistance, out window) && window.transform != null && parent == window.transform && window.transform.childCount == 1) {
 			userInteractionEnabled (true);
 		}
 	}
@@ -189,7 +192,7 @@ public class WindowManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Pop-ups render as an overlay with sortingOrder int.MaxValue so they sit above every other
+	/// Pop-ups render as an overlay with sortingOrder short.MaxValue so they sit above every other
 	/// surface; for the others, an orthographic main camera puts them in camera space at
 	/// planeDistance = distance, so a larger distance is farther back.
 	/// </summary>
@@ -206,7 +209,7 @@ public class WindowManager : MonoBehaviour {
 		Canvas c = window.AddComponent<Canvas> ();
 		if (distance == PopUpWindowDistance) {
 			c.renderMode = RenderMode.ScreenSpaceOverlay;
-			c.sortingOrder = int.MaxValue;
+			c.sortingOrder = short.MaxValue;
 
 		} else {
 			if (Camera.main.orthographic) {
@@ -215,7 +218,7 @@ public class WindowManager : MonoBehaviour {
 				c.planeDistance = distance;
 			} else {
 				c.renderMode = RenderMode.ScreenSpaceOverlay;
-				c.sortingOrder = distance;
+				c.sortingOrder = -distance;
 			}
 		}
 		CanvasScaler cs = window.AddComponent<CanvasScaler> ();
