@@ -59,7 +59,11 @@ public class WindowManagerV2 : MonoBehaviour {
 
 	public static GameObject ShowPopUpView(string viewName) {
 		userInteractionEnabled (false);
-		return ShowView (viewName, PopUpWindowDistance);
+		GameObject view = ShowView (viewName, PopUpWindowDistance);
+		if (view == null && GetTopView (PopUpWindowDistance) == null) {
+			userInteractionEnabled (true);
+		}
+		return view;
 	}
 
 	/// <summary>
@@ -77,6 +81,7 @@ public class WindowManagerV2 : MonoBehaviour {
 		if (!viewStacks.TryGetValue (distance, out viewStack)) {
 			viewStack = new List<WindowViewInfo>();
 		}
+		viewStack.RemoveAll (info => info.View == null);
 		GameObject window = GetWindow (distance, isScreenMatchWidth, orderLayer);
 		GameObject prefab = GetPrefab(viewName);
 		if (prefab == null) {
@@ -392,6 +397,7 @@ public class WindowManagerV2 : MonoBehaviour {
 	
 	private static void DestroyView(GameObject go)
 	{
+		Transform parent = go.transform.parent;
 		if (Application.isPlaying)
 		{
 			GameObject.Destroy(go);
@@ -403,7 +409,7 @@ public class WindowManagerV2 : MonoBehaviour {
 		GameObject window;
 		if (windows.TryGetValue(PopUpWindowDistance, out window)) {
 			Debug.Log(window.transform.childCount);
-			if (window.transform.childCount == 1){
+			if (window.transform.childCount == 1 && parent == window.transform){
 				userInteractionEnabled (true);
 			}
 		}
@@ -416,7 +422,7 @@ public class WindowManagerV2 : MonoBehaviour {
 	{
 		foreach (KeyValuePair<int, GameObject>kv in windows)
 		{
-			if (kv.Key != PopUpWindowDistance)
+			if (kv.Key != PopUpWindowDistance && kv.Value != null)
 			{
 				kv.Value.GetComponent<CanvasGroup>().blocksRaycasts = enabled;
 			}
