@@ -138,7 +138,7 @@ namespace XiEventSystem
 
                 // Launch events fire only when gaid goes from empty to set. Passing null or ""
                 // leaves it unconfigured.
-                if (!isConfigedBefore)
+                if (!isConfigedBefore && mCommonData.IsAdvertiseIDConfiged())
                 {
                     mTrackAppSessionLaunchEvent();
                 }
