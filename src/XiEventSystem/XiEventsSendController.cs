@@ -7,6 +7,7 @@ namespace XiEventSystem
     /// The controller fills custom_local_event_id, time and milisecs_in_session when a record is
     /// queued.
     /// </summary>
+    [System.Serializable]
     public class XiEventModel
     {
         public string event_name;
@@ -115,7 +116,8 @@ namespace XiEventSystem
 
         /// <summary>
         /// Matches records by id. Failed records are appended after any records queued meanwhile.
-        /// The stored copy is deleted only on success, and only if this send saved it.
+        /// On success of a send that saved, the stored copy is rewritten with the records still
+        /// pending or in flight, or deleted if none remain.
         /// </summary>
         void mDidCompleteSendingRecords(List<T> events, bool success, bool savedBeforeSending)
         {
@@ -130,8 +132,15 @@ namespace XiEventSystem
             {
                 if (savedBeforeSending)
                 {
-                    PlayerPrefs.DeleteKey(mLocalSavedEventsKey);
-                    PlayerPrefs.Save();
+                    if (mEventsInSending.Count > 0 || mBatchedEventsModel.events.Count > 0)
+                    {
+                        mSaveCurrentEvents();
+                    }
+                    else
+                    {
+                        PlayerPrefs.DeleteKey(mLocalSavedEventsKey);
+                        PlayerPrefs.Save();
+                    }
                 }
             }
         }
@@ -163,7 +172,12 @@ namespace XiEventSystem
 
         void mSaveCurrentEvents()
         {
+            var pendingEvents = mBatchedEventsModel.events;
+            var savedEvents = new List<T>(mEventsInSending);
+            savedEvents.AddRange(pendingEvents);
+            mBatchedEventsModel.events = savedEvents;
             string eventsData = JsonUtility.ToJson(mBatchedEventsModel);
+            mBatchedEventsModel.events = pendingEvents;
             PlayerPrefs.SetString(mLocalSavedEventsKey, eventsData);
             PlayerPrefs.Save();
         }
