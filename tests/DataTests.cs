@@ -1,3 +1,4 @@
+using System.Globalization;
 using CNBData;
 using UnityEngine;
 using Xunit;
@@ -11,6 +12,17 @@ public class DataTests : GameTest
         var levels = DALTALINLevelBrickCountControllModel.GetLevelBrickCountControllModels("group_1/CNBLevelBricksConfig");
         Assert.True(levels.ContainsKey(1));
         Assert.True(levels[1].SmallBricksCount > 0);
+        // a device whose locale writes decimals with a comma reads the table's "1.5" alike
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal(1.5f, DALTALINSingleBrickScoreLevelParameterModel.GetSingleBrickScoreLevelParameterConfig("group_1/CNBSingleBrickScoreLevelParameterConfig")[1].S1_P2);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

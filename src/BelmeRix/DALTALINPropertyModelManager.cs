@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace BelmeRix
 {
@@ -33,19 +34,19 @@ namespace BelmeRix
                     }
                     else if (string.Equals(header, "fire speed"))
                     {
-                        item.Property = System.Convert.ToSingle(record.GetField(header));
+                        item.Property = System.Convert.ToSingle(record.GetField(header), CultureInfo.InvariantCulture);
                     }
 					else if (string.Equals(header, "fire power"))
 					{
-						item.Property = System.Convert.ToSingle(record.GetField(header));
+						item.Property = System.Convert.ToSingle(record.GetField(header), CultureInfo.InvariantCulture);
 					}
 					else if (string.Equals(header, "coins"))
 					{
-						item.Property = System.Convert.ToSingle(record.GetField(header));
+						item.Property = System.Convert.ToSingle(record.GetField(header), CultureInfo.InvariantCulture);
 					}
 					else if (string.Equals(header, "offline earnings"))
 					{
-						item.Property = System.Convert.ToSingle(record.GetField(header));
+						item.Property = System.Convert.ToSingle(record.GetField(header), CultureInfo.InvariantCulture);
 					}
 					else if (string.Equals(header, "levelup_cost"))
 					{

@@ -4,6 +4,7 @@ namespace CNBData
     using GiftCore.Iap;
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using UnityEngine;
 
     /// <summary>
@@ -202,7 +203,7 @@ namespace CNBData
                         this.StoreUIParamIndex = 4;
                     }
                 }
-                else if (price >= float.Parse(this.GetStoreItemOrder(StoreType.Diamond)[3].sku.Split(new char[] {'_'})[3]))
+                else if (price >= float.Parse(this.GetStoreItemOrder(StoreType.Diamond)[3].sku.Split(new char[] {'_'})[3], CultureInfo.InvariantCulture))
                 {
                     int num = this.StoreUIParamIndex + 1;
                     this.StoreUIParamIndex = num;

@@ -3,6 +3,7 @@ namespace FennoTro
     using CNBData;
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
 
     /// <summary>
     /// One row of the daily reward CSV.
@@ -40,7 +41,7 @@ namespace FennoTro
                     }
                     if (string.Equals(key, "RewardCount"))
                     {
-                        tempItem.RewardCount = float.Parse(record.GetField(key));
+                        tempItem.RewardCount = float.Parse(record.GetField(key), CultureInfo.InvariantCulture);
                         continue;
                     }
                     if (string.Equals(key, "BoxReward"))
@@ -51,7 +52,7 @@ namespace FennoTro
                         string[] arryPath = record.GetField(key).Split(new char[] { '_' });
                         for (int i = 0; i < (arryPath.Length / 2); i++)
                         {
-                            tempItem.BoxReward.Add(arryPath[i * 2], float.Parse(arryPath[(i * 2) + 1]));
+                            tempItem.BoxReward.Add(arryPath[i * 2], float.Parse(arryPath[(i * 2) + 1], CultureInfo.InvariantCulture));
                         }
                     }
                 }

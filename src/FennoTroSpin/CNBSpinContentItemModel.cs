@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using CNBData;
 
@@ -50,7 +51,7 @@ namespace FennoTroSpin
                     }
                     else if (string.Equals(header, "Count"))
                     {
-                        model.Count = float.Parse(record.GetField(header));
+                        model.Count = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "ContentDesc"))
                     {
@@ -58,11 +59,11 @@ namespace FennoTroSpin
                     }
                     else if (string.Equals(header, "WeightNormal"))
                     {
-                        model.WeightNormal = float.Parse(record.GetField(header));
+                        model.WeightNormal = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "WeightSpecial"))
                     {
-                        model.WeightSpecial = float.Parse(record.GetField(header));
+                        model.WeightSpecial = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                 }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 namespace ZennoMex
 {
     #region GameResultRewardMultipleStageDensity data model
@@ -42,11 +43,11 @@ namespace ZennoMex
                     }
                     else if (string.Equals(header, "StartPercent"))
                     {
-                        item.StartPercent = float.Parse(record.GetField(header));
+                        item.StartPercent = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "EndPercent"))
                     {
-                        item.EndPercent = float.Parse(record.GetField(header));
+                        item.EndPercent = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "MultipleType1"))
                     {

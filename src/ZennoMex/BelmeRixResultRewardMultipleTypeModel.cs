@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 namespace ZennoMex
 {
     #region GameResultRewardMultipleType data model
@@ -48,11 +49,11 @@ namespace ZennoMex
                     }
                     else if (string.Equals(header, "LevelUpVideoMultiple"))
                     {
-                        item.LevelUpVideoMultiple = float.Parse(record.GetField(header));
+                        item.LevelUpVideoMultiple = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "LevelUpDiamondMultiple"))
                     {
-                        item.LevelUpDiamondMultiple = float.Parse(record.GetField(header));
+                        item.LevelUpDiamondMultiple = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "FailLevelUpVideoMultiple"))
                     {
@@ -94,7 +95,7 @@ namespace ZennoMex
 
             foreach (string strTemp in strList)
             {
-                values.Add(float.Parse(strTemp));
+                values.Add(float.Parse(strTemp, CultureInfo.InvariantCulture));
             }
         }
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// 该文件是根据 令牌补充规则撞击方块后出现方块密度数据规律.csv导出的类文件
@@ -59,25 +60,25 @@ namespace ZennoMex
                     
                     if (string.Equals(_title, "S1_Density"))
                     {
-                        _model.S1_Density = float.Parse(_record.GetField(_title));
+                        _model.S1_Density = float.Parse(_record.GetField(_title), CultureInfo.InvariantCulture);
                         continue;
                     }
                     
                     if (string.Equals(_title, "S2_Density"))
                     {
-                        _model.S2_Density = float.Parse(_record.GetField(_title));
+                        _model.S2_Density = float.Parse(_record.GetField(_title), CultureInfo.InvariantCulture);
                         continue;
                     }
                     
                     if (string.Equals(_title, "S3_Density"))
                     {
-                        _model.S3_Density = float.Parse(_record.GetField(_title));
+                        _model.S3_Density = float.Parse(_record.GetField(_title), CultureInfo.InvariantCulture);
                         continue;
                     }
                     
                     if (string.Equals(_title, "S4_Density"))
                     {
-                        _model.S4_Density = float.Parse(_record.GetField(_title));
+                        _model.S4_Density = float.Parse(_record.GetField(_title), CultureInfo.InvariantCulture);
                         continue;
                     }
                 }

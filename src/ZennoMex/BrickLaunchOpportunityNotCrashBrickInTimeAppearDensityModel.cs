@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// 该文件是根据 令牌补充规则未击中方块时方块出现密度数据规律.csv导出的类文件
@@ -42,9 +43,9 @@ namespace ZennoMex
 
                     if (string.Equals(_title, "Density"))
                     {
-                        // float.Parse uses the current culture, so a locale with comma decimals
-                        // can misread "0.5".
-                        _model.Density = float.Parse(_record.GetField(_title));
+                        // float.Parse uses the invariant culture, so "0.5" reads the same in a
+                        // locale with comma decimals.
+                        _model.Density = float.Parse(_record.GetField(_title), CultureInfo.InvariantCulture);
                         continue;
                     }
                 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// 该文件是根据 令牌补发个数阶段对应分配比例.csv导出的类文件
@@ -49,13 +50,13 @@ namespace ZennoMex
                     
                     if (string.Equals(_title, "StartPercent"))
                     {
-                        _model.StartPercent = float.Parse(_record.GetField(_title));
+                        _model.StartPercent = float.Parse(_record.GetField(_title), CultureInfo.InvariantCulture);
                         continue;
                     }
                     
                     if (string.Equals(_title, "EndPercent"))
                     {
-                        _model.EndPercent = float.Parse(_record.GetField(_title));
+                        _model.EndPercent = float.Parse(_record.GetField(_title), CultureInfo.InvariantCulture);
                         continue;
                     }
                 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// 该文件是根据 小方块分裂掉落分数阶段密度.csv导出的类文件
@@ -85,13 +86,13 @@ namespace ZennoMex
                     
                     if (string.Equals(_title, "StartPercent"))
                     {
-                        _model.StartPercent = float.Parse(_record.GetField(_title));
+                        _model.StartPercent = float.Parse(_record.GetField(_title), CultureInfo.InvariantCulture);
                         continue;
                     }
                     
                     if (string.Equals(_title, "EndPercent"))
                     {
-                        _model.EndPercent = float.Parse(_record.GetField(_title));
+                        _model.EndPercent = float.Parse(_record.GetField(_title), CultureInfo.InvariantCulture);
                         continue;
                     }
                     

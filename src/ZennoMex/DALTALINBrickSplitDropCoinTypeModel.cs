@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 namespace ZennoMex
 {
     #region BrickSplitDropCoinType data model
@@ -42,17 +43,17 @@ namespace ZennoMex
 						// enum. A number with no matching member still casts, without any error.
 						item.DropType = (BelmeRix.BelmeRixCoinCollectionLauncher.DropType)System.Convert.ToInt32 (record.GetField (header));
 					} else if (string.Equals (header, "DropCountMinBase")) {
-						// float.Parse uses the current culture, so the decimal separator in the
-						// sheet has to match it.
-						item.DropCountMinBase = float.Parse (record.GetField (header));
+						// float.Parse uses the invariant culture, so the sheet's decimal point
+						// reads the same whatever the device's locale.
+						item.DropCountMinBase = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
                     } else if (string.Equals(header, "DropCountMinMagnification")) {
-                        item.DropCountMinMagnification = float.Parse(record.GetField(header));
+                        item.DropCountMinMagnification = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     } else if (string.Equals (header, "DropCountMaxBase")) {
-						item.DropCountMaxBase = float.Parse (record.GetField (header));
+						item.DropCountMaxBase = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "DropCountMinMagnification")) {
-						item.DropCountMinMagnification = float.Parse (record.GetField (header));
+						item.DropCountMinMagnification = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "DropCountMaxMagnification")) {
-						item.DropCountMaxMagnification = float.Parse (record.GetField (header));
+						item.DropCountMaxMagnification = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "EffectiveCondition")) {
 						item.EffectiveCondition = System.Convert.ToInt32 (record.GetField (header));
 					}

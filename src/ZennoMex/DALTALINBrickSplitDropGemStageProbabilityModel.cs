@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 namespace ZennoMex
 {
     #region BrickSplitDropGemStageProbability data model
@@ -35,17 +36,17 @@ namespace ZennoMex
 					if (string.Equals (header, "ID")) {
 						item.ID = System.Convert.ToInt32 (record.GetField (header));
 					} else if (string.Equals (header, "StartPercent")) {
-						item.StartPercent = float.Parse (record.GetField (header));
+						item.StartPercent = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "EndPercent")) {
-						item.EndPercent = float.Parse (record.GetField (header));
+						item.EndPercent = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "DropGemType1")) {
-						item.DropGemType1 = float.Parse (record.GetField (header));
+						item.DropGemType1 = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "DropGemType2")) {
-						item.DropGemType2 = float.Parse (record.GetField (header));
+						item.DropGemType2 = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "DropGemType3")) {
-						item.DropGemType3 = float.Parse (record.GetField (header));
+						item.DropGemType3 = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "DropGemType4")) {
-						item.DropGemType4 = float.Parse (record.GetField (header));
+						item.DropGemType4 = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					}
 				}
 				resultList.Add (item);

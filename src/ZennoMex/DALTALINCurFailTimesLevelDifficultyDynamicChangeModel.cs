@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 namespace ZennoMex
 {
     #region CurFailTimesLevelDifficultyDynamicChange data model
@@ -37,11 +38,11 @@ namespace ZennoMex
 					} else if (string.Equals (header, "MaxFailTimes")) {
 						item.MaxFailTimes = System.Convert.ToInt32 (record.GetField (header));
 					} else if (string.Equals (header, "BrickLaunchWaitForSecondsForLastBrickCrash")) {
-						item.BrickLaunchWaitForSecondsForLastBrickCrash = float.Parse (record.GetField (header));
+						item.BrickLaunchWaitForSecondsForLastBrickCrash = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "BrickLaunchWaitForSecondsForLast")) {
-						item.BrickLaunchWaitForSecondsForLast = float.Parse (record.GetField (header));
+						item.BrickLaunchWaitForSecondsForLast = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "DegreeOfDifficulty")) {
-						item.DegreeOfDifficulty = float.Parse (record.GetField (header));
+						item.DegreeOfDifficulty = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					}
 				}
 				resultList.Add (item);

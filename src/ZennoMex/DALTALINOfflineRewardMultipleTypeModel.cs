@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Random = UnityEngine.Random;
 namespace ZennoMex
 {
@@ -87,7 +88,7 @@ namespace ZennoMex
 
             foreach (string strTemp in strList)
             {
-                values.Add(float.Parse(strTemp));
+                values.Add(float.Parse(strTemp, CultureInfo.InvariantCulture));
             }
         }
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 namespace ZennoMex
 {
     #region SingleBrickScoreLevelParameterModel data model
@@ -47,24 +48,24 @@ namespace ZennoMex
 					if (string.Equals (header, "Level")) {
                         item.Level = System.Convert.ToInt32(record.GetField(header));
 					} else if (string.Equals (header, "S1_P1")) {
-						item.S1_P1 = float.Parse (record.GetField (header));
+						item.S1_P1 = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "S1_P2")) {
-						item.S1_P2 = float.Parse (record.GetField (header));
+						item.S1_P2 = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "S2_P1")) {
-						item.S2_P1 = float.Parse (record.GetField (header));
+						item.S2_P1 = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "S2_P2")) {
-						item.S2_P2 = float.Parse (record.GetField (header));
+						item.S2_P2 = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "S3_P1")) {
-						item.S3_P1 = float.Parse (record.GetField (header));
+						item.S3_P1 = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "S3_P2")) {
-						item.S3_P2 = float.Parse (record.GetField (header));
+						item.S3_P2 = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "S4_P1")) {
-						item.S4_P1 = float.Parse (record.GetField (header));
+						item.S4_P1 = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
 					} else if (string.Equals (header, "S4_P2")) {
-						item.S4_P2 = float.Parse (record.GetField (header));
+						item.S4_P2 = float.Parse (record.GetField (header), CultureInfo.InvariantCulture);
                     } else if (string.Equals(header, "LevelParameter"))
                     {
-                        item.LevelParameter = float.Parse(record.GetField(header));
+                        item.LevelParameter = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
 					}
 				}
 				resultList.Add (item.Level, item);
