@@ -25,8 +25,8 @@ namespace BelmeRix
 
 			dustModule = _allobjects["Dust"].GetComponent<ParticleSystem>().main;
 			circleModule = GetComponent<ParticleSystem>().main;
-			// Burst is a struct, so this is a copy; changes to cycleCount in Launch stay on the
-			// copy and are not written back to the emission module.
+			// Burst is a struct, so this is a copy; Launch writes its cycleCount back to the
+			// emission module.
 			circleEmissionModule = GetComponent<ParticleSystem>().emission.GetBurst(0);
 		}
 
@@ -57,6 +57,7 @@ namespace BelmeRix
 					circleEmissionModule.cycleCount = (short)300;
 					break;
 			}
+			GetComponent<ParticleSystem>().emission.SetBurst(0, circleEmissionModule);
 			GetComponent<ParticleSystem>().Play();
 		}
 
