@@ -16,9 +16,9 @@ namespace CNBData
         private int _curOfflineCoins;
         private const int secondForOffline = 70;
         /// <summary>
-        /// 0x1c20 is 7200 seconds, so at most 120 minutes are paid.
+        /// 7200 seconds, so at most 120 minutes are paid.
         /// </summary>
-        private const int offlineEarningMaxTime = 0x1c20;
+        private const int offlineEarningMaxTime = 7200;
         private const int coinEachMinute1 = 8;
         private const int coinEachMinute2 = 5;
         private const int coinEachMinute3 = 2;
@@ -46,20 +46,20 @@ namespace CNBData
 
         public void Offline()
         {
-            Singleton<CNBPrefsHelper>.Instance.SaveValue<string>("UNITY_CNB_OFFLINE_TIME", TimeUtils.GetCurrentUTSeconds().ToString());
+            Singleton<CNBPrefsHelper>.Instance.SaveValue<string>(UNITY_CNB_OFFLINE_TIME, TimeUtils.GetCurrentUTSeconds().ToString());
         }
 
         public Vector2 GetOfflineRewardMultiple()
         {
-            int num = 2;
+            int multiple = 2;
             if (Singleton<CNBGlobalFunctionSwitchManager>.Instance.OfflieMultipleRewardSwotch)
             {
                 // The multiplier grows by one every 5 levels from 2 and is capped at 10. Example:
                 // level 23 gives 6.
-                num = ((MonoSingleton<BelmeRixData>.Instance.GameLevel - 1) / 5) + 2;
-                num = (num <= 10) ? num : 10;
+                multiple = ((MonoSingleton<BelmeRixData>.Instance.GameLevel - 1) / 5) + 2;
+                multiple = (multiple <= 10) ? multiple : 10;
             }
-            return new Vector2((float) num, 2f);
+            return new Vector2(multiple, 2f);
         }
 
         public static bool IsOnlyMainView()
@@ -114,42 +114,41 @@ namespace CNBData
             long currentUTSeconds = TimeUtils.GetCurrentUTSeconds();
             // Without a saved timestamp the default is now, so the elapsed time is 0 and nothing
             // is paid.
-            long num2 = long.Parse(PlayerPrefs.GetString("UNITY_CNB_OFFLINE_TIME", currentUTSeconds.ToString()));
-            long num3 = currentUTSeconds - num2;
+            long offlineTime = long.Parse(PlayerPrefs.GetString(UNITY_CNB_OFFLINE_TIME, currentUTSeconds.ToString()));
+            long offlineSeconds = currentUTSeconds - offlineTime;
             // Absences of 70 seconds or less pay nothing and leave the previous total unchanged.
-            if (num3 > 70L)
+            if (offlineSeconds > secondForOffline)
             {
-                int num4 = (int) (((num3 > 0x1c20L) ? 0x1c20L : num3) / 60L);
-                int num6 = 0;
-                int num8 = num6;
-                int num9 = num6;
-                int num7 = num6;
-                int num5 = num6;
+                int offlineMinutes = (int) (((offlineSeconds > offlineEarningMaxTime) ? offlineEarningMaxTime : offlineSeconds) / 60L);
+                int minutes4 = 0;
+                int minutes3 = 0;
+                int minutes2 = 0;
+                int minutes1 = 0;
                 // Tiered rate per minute: the first 30 minutes pay 8, the next 30 pay 5, the next
                 // 30 pay 2, and the rest pay 1. Example: 100 minutes gives 240 + 150 + 60 + 10 =
                 // 460, before the upgrade factor.
-                if (num4 > 90)
+                if (offlineMinutes > 90)
                 {
-                    num8 = num4 - 90;
-                    num7 = num9 = num5 = 30;
+                    minutes4 = offlineMinutes - 90;
+                    minutes2 = minutes3 = minutes1 = 30;
                 }
-                else if (num4 > 60)
+                else if (offlineMinutes > 60)
                 {
-                    num8 = 0;
-                    num9 = num4 - 60;
-                    num7 = num5 = 30;
+                    minutes4 = 0;
+                    minutes3 = offlineMinutes - 60;
+                    minutes2 = minutes1 = 30;
                 }
-                else if (num4 > 30)
+                else if (offlineMinutes > 30)
                 {
-                    num8 = num9 = 0;
-                    num7 = num4 - 30;
-                    num5 = 30;
+                    minutes4 = minutes3 = 0;
+                    minutes2 = offlineMinutes - 30;
+                    minutes1 = 30;
                 }
                 else
                 {
-                    num5 = num4;
+                    minutes1 = offlineMinutes;
                 }
-                this._curOfflineCoins = Convert.ToInt32(((((num5 * 8) + (num7 * 5)) + (num9 * 2)) + num8) * Singleton<CNBUpgradeManager>.Instance.CurOfflineProperty());
+                this._curOfflineCoins = Convert.ToInt32(((((minutes1 * coinEachMinute1) + (minutes2 * coinEachMinute2)) + (minutes3 * coinEachMinute3)) + (minutes4 * coinEachMinute4)) * Singleton<CNBUpgradeManager>.Instance.CurOfflineProperty());
             }
         }
     }
