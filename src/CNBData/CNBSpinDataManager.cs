@@ -168,11 +168,11 @@ namespace CNBData
 
         private void CheckVideoSpinCountDown()
         {
-            long num = this.NextVideoSpinTime();
-            Debug.Log("[CNBSpinDataManager] : check count down : " + TimeUtils.GetTimeFormat((double) num));
+            long countDownTime = this.NextVideoSpinTime();
+            Debug.Log("[CNBSpinDataManager] : check count down : " + TimeUtils.GetTimeFormat(countDownTime));
             // The timer object is created only once and then reused; with full charges, -1 tells
             // listeners there is no countdown.
-            if ((num > 0L) && (this.CurRemainVideoSpinTimes < this.MaxVideoSpinStorageTimes))
+            if ((countDownTime > 0L) && (this.CurRemainVideoSpinTimes < this.MaxVideoSpinStorageTimes))
             {
                 if (this._videoSpinCountDownUtil == null)
                 {
@@ -203,7 +203,7 @@ namespace CNBData
                         }
                     };
                 }
-                this._videoSpinCountDownUtil.StartCountDown(num);
+                this._videoSpinCountDownUtil.StartCountDown(countDownTime);
             }
             else if (this.OnVideoSpinCountDownTimeChange != null)
             {
@@ -221,19 +221,19 @@ namespace CNBData
             {
                 return -1L;
             }
-            float num = this.VideoSpinCoolDownHours * 3600f;
-            long num2 = TimeUtils.GetCurrentUTSeconds() - this.PlayVideoSpinTime;
-            Debug.Log("[CNBSpinDataManager] : pass time from last play video -> " + num2);
-            int num3 = (int) (num2 / num);
-            if (num3 > 0)
+            float coolDownSeconds = this.VideoSpinCoolDownHours * 3600f;
+            long passedSeconds = TimeUtils.GetCurrentUTSeconds() - this.PlayVideoSpinTime;
+            Debug.Log("[CNBSpinDataManager] : pass time from last play video -> " + passedSeconds);
+            int addTimes = (int) (passedSeconds / coolDownSeconds);
+            if (addTimes > 0)
             {
-                Debug.Log("[CNBSpinDataManager] : Add Video Spin Times -> " + num3);
+                Debug.Log("[CNBSpinDataManager] : Add Video Spin Times -> " + addTimes);
                 // Keeps the part of the interval already used. Example: with a 4 h cooldown and 9
                 // h since the last play, 2 charges are added and the clock is moved back to 1 h
                 // ago.
-                float num4 = num2 % num;
-                this.PlayVideoSpinTime = (long) (TimeUtils.GetCurrentUTSeconds() - num4);
-                this.CurRemainVideoSpinTimes += num3;
+                float usedSeconds = passedSeconds % coolDownSeconds;
+                this.PlayVideoSpinTime = (long) (TimeUtils.GetCurrentUTSeconds() - usedSeconds);
+                this.CurRemainVideoSpinTimes += addTimes;
                 // Measured again from the moved clock: -1 when now full, else the rest of the
                 // interval (3 h in the example).
                 return this.NextVideoSpinTime();
@@ -241,10 +241,10 @@ namespace CNBData
             long currentUTSeconds = TimeUtils.GetCurrentUTSeconds();
             Debug.Log("[CNBSpinDataManager] : last play video spin time : " + TimeUtils.ConvertUTCSecondToDateTime(this.PlayVideoSpinTime));
             Debug.Log("[CNBSpinDataManager] : cur time : " + TimeUtils.ConvertUTCSecondToDateTime(currentUTSeconds));
-            float f = num - num2;
-            long num6 = (long) f;
-            Debug.Log(string.Concat(new object[] { "[CNBSpinDataManager] : nextVideoSpinTime float : ", TimeUtils.GetTimeFormat((double) f), "; long : ", TimeUtils.GetTimeFormat((double) num6) }));
-            return num6;
+            float leftSeconds = coolDownSeconds - passedSeconds;
+            long nextTime = (long) leftSeconds;
+            Debug.Log(string.Concat(new object[] { "[CNBSpinDataManager] : nextVideoSpinTime float : ", TimeUtils.GetTimeFormat(leftSeconds), "; long : ", TimeUtils.GetTimeFormat(nextTime) }));
+            return nextTime;
         }
 
         public SpinWeightType CurSpinType()
