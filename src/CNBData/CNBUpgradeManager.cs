@@ -185,91 +185,91 @@ namespace CNBData
 						string freeUpgradeAppearLastType = Singleton<CNBDataMananger>.Instance.GetFreeUpgradeAppearLastType(UpgradeConsumeType.nature.ToString());
 						// Elapsed minutes since the last natural offer, e.g. 900 s difference
 						// gives 15.0.
-						float num = (TimeUtils.GetCurrentUTSeconds() - freeUpgradeAppearLastTime) / 60f;
-						Debug.Log("[CNBUpgradeManager] : Last show free upgrade has gun --> " + num + " minutes");
+						float minutesSinceLastAppear = (TimeUtils.GetCurrentUTSeconds() - freeUpgradeAppearLastTime) / 60f;
+						Debug.Log("[CNBUpgradeManager] : Last show free upgrade has gun --> " + minutesSinceLastAppear + " minutes");
 						Debug.Log("[CNBUpgradeManager] : Last show free upgrade type " + freeUpgradeAppearLastType);
 						int curDayFreeUpgradeTimes = Singleton<CNBDataMananger>.Instance.GetCurDayFreeUpgradeTimes(UpgradeConsumeType.nature.ToString());
 						Debug.Log("[CNBUpgradeManager] : curDayFreeUpgradeTimes " + curDayFreeUpgradeTimes);
 						// The type last offered by the coin-streak trigger, read here so both
 						// triggers avoid offering the same item back to back.
-						string freeUpgradeAppearLastType2 = Singleton<CNBDataMananger>.Instance.GetFreeUpgradeAppearLastType(UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString());
-						GameUpgradeType gameUpgradeType2 = GameUpgradeType.none;
-						if (string.IsNullOrEmpty(freeUpgradeAppearLastType2))
+						string coinStreakAppearLastType = Singleton<CNBDataMananger>.Instance.GetFreeUpgradeAppearLastType(UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString());
+						GameUpgradeType lastCoinStreakType = GameUpgradeType.none;
+						if (string.IsNullOrEmpty(coinStreakAppearLastType))
 						{
-							gameUpgradeType2 = GameUpgradeType.none;
+							lastCoinStreakType = GameUpgradeType.none;
 						}
 						else
 						{
 							// Enum.Parse throws if the stored string is not a GameUpgradeType
 							// name.
-							gameUpgradeType2 = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), freeUpgradeAppearLastType2);
+							lastCoinStreakType = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), coinStreakAppearLastType);
 						}
-						GameUpgradeType gameUpgradeType3 = GameUpgradeType.none;
+						GameUpgradeType lastNatureType = GameUpgradeType.none;
 						if (string.IsNullOrEmpty(freeUpgradeAppearLastType))
 						{
-							gameUpgradeType3 = GameUpgradeType.none;
+							lastNatureType = GameUpgradeType.none;
 						}
 						else
 						{
-							gameUpgradeType3 = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), freeUpgradeAppearLastType);
+							lastNatureType = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), freeUpgradeAppearLastType);
 						}
 						// appearConfig is dereferenced without a null check, so the remote config
 						// must supply it whenever the requirement gate passes.
-						if (curDayFreeUpgradeTimes < appearConfig.max_times && num >= appearConfig.intervalMinutes)
+						if (curDayFreeUpgradeTimes < appearConfig.max_times && minutesSinceLastAppear >= appearConfig.intervalMinutes)
 						{
-							Dictionary<string, float> dictionary = new Dictionary<string, float>();
+							Dictionary<string, float> candidates = new Dictionary<string, float>();
 							// Fire speed is always a candidate. Each later item becomes eligible
 							// only after the previous one has passed level 1 (speed, then power,
 							// then coin).
-							dictionary.Add(GameUpgradeType.fire_speed.ToString(), (float)appearWeightConfig.fire_spped);
+							candidates.Add(GameUpgradeType.fire_speed.ToString(), (float)appearWeightConfig.fire_spped);
 							
 							if (MonoSingleton<BelmeRixData>.Instance.CurSpeedLevel > 1)
 							{
-								dictionary.Add(GameUpgradeType.fire_power.ToString(), (float)appearWeightConfig.fire_power);
+								candidates.Add(GameUpgradeType.fire_power.ToString(), (float)appearWeightConfig.fire_power);
 							}
 							
 							if (MonoSingleton<BelmeRixData>.Instance.CurPowerLevel > 1)
 							{
-								dictionary.Add(GameUpgradeType.coins.ToString(), (float)appearWeightConfig.coins);
+								candidates.Add(GameUpgradeType.coins.ToString(), (float)appearWeightConfig.coins);
 							}
 							
 							if (MonoSingleton<BelmeRixData>.Instance.CurCoinLevel > 1)
 							{
-								dictionary.Add(GameUpgradeType.offline_earnings.ToString(), (float)appearWeightConfig.offline_earnings);
+								candidates.Add(GameUpgradeType.offline_earnings.ToString(), (float)appearWeightConfig.offline_earnings);
 							}
 							
 							// With no previous offer from either trigger, fire_speed is the
 							// default passed to Grab.
-							if (gameUpgradeType3 == GameUpgradeType.none && gameUpgradeType2 == GameUpgradeType.none)
+							if (lastNatureType == GameUpgradeType.none && lastCoinStreakType == GameUpgradeType.none)
 							{
-								gameUpgradeType = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), CNBHitTarggetByWeightUtil.Grab(dictionary, GameUpgradeType.fire_speed.ToString()));
+								gameUpgradeType = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), CNBHitTarggetByWeightUtil.Grab(candidates, GameUpgradeType.fire_speed.ToString()));
 							}
-							else if ((gameUpgradeType3 == GameUpgradeType.none && gameUpgradeType2 != GameUpgradeType.none) || (gameUpgradeType3 != GameUpgradeType.none && gameUpgradeType2 == GameUpgradeType.none) || (gameUpgradeType3 != GameUpgradeType.none && gameUpgradeType2 != GameUpgradeType.none && gameUpgradeType3 == gameUpgradeType2))
+							else if ((lastNatureType == GameUpgradeType.none && lastCoinStreakType != GameUpgradeType.none) || (lastNatureType != GameUpgradeType.none && lastCoinStreakType == GameUpgradeType.none) || (lastNatureType != GameUpgradeType.none && lastCoinStreakType != GameUpgradeType.none && lastNatureType == lastCoinStreakType))
 							{
 								// When only one previous type exists, or both are the same, that
 								// type is removed. The coin-streak type wins if both are set.
-								GameUpgradeType gameUpgradeType4 = gameUpgradeType3;
-								if (gameUpgradeType2 != GameUpgradeType.none)
+								GameUpgradeType lastType = lastNatureType;
+								if (lastCoinStreakType != GameUpgradeType.none)
 								{
-									gameUpgradeType4 = gameUpgradeType2;
+									lastType = lastCoinStreakType;
 								}
-								dictionary.Remove(gameUpgradeType4.ToString());
+								candidates.Remove(lastType.ToString());
 								// The default given to Grab is a uniformly random remaining key.
-								// If removal empties the dictionary, no type is offered.
-								if (dictionary.Count > 0)
+								// If removal leaves no candidate, no type is offered.
+								if (candidates.Count > 0)
 								{
-									gameUpgradeType = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), CNBHitTarggetByWeightUtil.Grab(dictionary, dictionary.ToList()[Random.Range(0, dictionary.Count)].Key));
+									gameUpgradeType = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), CNBHitTarggetByWeightUtil.Grab(candidates, candidates.ToList()[Random.Range(0, candidates.Count)].Key));
 								}
 							}
 							else
 							{
 								// Both distinct previous types are removed. If no other candidate
 								// remains eligible, no type is offered.
-								dictionary.Remove(gameUpgradeType3.ToString());
-								dictionary.Remove(gameUpgradeType2.ToString());
-								if (dictionary.Count > 0)
+								candidates.Remove(lastNatureType.ToString());
+								candidates.Remove(lastCoinStreakType.ToString());
+								if (candidates.Count > 0)
 								{
-									gameUpgradeType = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), CNBHitTarggetByWeightUtil.Grab(dictionary, dictionary.ToList()[Random.Range(0, dictionary.Count)].Key));
+									gameUpgradeType = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), CNBHitTarggetByWeightUtil.Grab(candidates, candidates.ToList()[Random.Range(0, candidates.Count)].Key));
 								}
 							}
 						}
@@ -290,11 +290,11 @@ namespace CNBData
 			string freeUpgradeAppearLastType = Singleton<CNBDataMananger>.Instance.GetFreeUpgradeAppearLastType(UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString());
 			if (!string.IsNullOrEmpty(freeUpgradeAppearLastType))
 			{
-				GameUpgradeType gameUpgradeType2 = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), freeUpgradeAppearLastType);
-				if (gameUpgradeType2 != GameUpgradeType.none)
+				GameUpgradeType lastType = (GameUpgradeType)Enum.Parse(typeof(GameUpgradeType), freeUpgradeAppearLastType);
+				if (lastType != GameUpgradeType.none)
 				{
-					Debug.Log("[CNBUpgradeManager] : CanShowFreeUpgradeAfterUpgradeUseCoinsSeveralTimes : lastType -> " + gameUpgradeType2);
-					return gameUpgradeType2;
+					Debug.Log("[CNBUpgradeManager] : CanShowFreeUpgradeAfterUpgradeUseCoinsSeveralTimes : lastType -> " + lastType);
+					return lastType;
 				}
 			}
 			Debug.Log("[CNBUpgradeManager] : continuousUpgradeCurItemByCoinsTimes " + continuousUpgradeCurItemByCoinsTimes);
@@ -317,11 +317,11 @@ namespace CNBData
 					if ((effectRequirementConfig != null && MonoSingleton<BelmeRixData>.Instance.GameLevel >= effectRequirementConfig.level && curDayPlayGames >= effectRequirementConfig.cur_day_play_games) || effectRequirementConfig == null)
 					{
 						long freeUpgradeAppearLastTime = Singleton<CNBDataMananger>.Instance.GetFreeUpgradeAppearLastTime(UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString());
-						float num = (TimeUtils.GetCurrentUTSeconds() - freeUpgradeAppearLastTime) / 60f;
-						Debug.Log("[CNBUpgradeManager] : CanShowFreeUpgradeAfterUpgradeUseCoinsSeveralTimes Last show free upgrade has gun --> " + num + " minutes");
+						float minutesSinceLastAppear = (TimeUtils.GetCurrentUTSeconds() - freeUpgradeAppearLastTime) / 60f;
+						Debug.Log("[CNBUpgradeManager] : CanShowFreeUpgradeAfterUpgradeUseCoinsSeveralTimes Last show free upgrade has gun --> " + minutesSinceLastAppear + " minutes");
 						int curDayFreeUpgradeTimes = Singleton<CNBDataMananger>.Instance.GetCurDayFreeUpgradeTimes(UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString());
 						Debug.Log("[CNBUpgradeManager] : CanShowFreeUpgradeAfterUpgradeUseCoinsSeveralTimes curDayFreeUpgradeTimes " + curDayFreeUpgradeTimes);
-						if (curDayFreeUpgradeTimes < appearConfig.max_times && num >= appearConfig.intervalMinutes)
+						if (curDayFreeUpgradeTimes < appearConfig.max_times && minutesSinceLastAppear >= appearConfig.intervalMinutes)
 						{
 							gameUpgradeType = curUpgradeType;
 							// Storing the type here is what makes the early return above repeat
