@@ -241,10 +241,10 @@ namespace FennoTro
 		{
 			// The reward scales with current upgrade costs. With costs summing to 6000 and a base
 			// of 2000, 6000 / 2 = 3000 > 2000, so 12000 is returned.
-			int num = Singleton<CNBData.CNBUpgradeManager>.Instance.CurCoinCost() + Singleton<CNBData.CNBUpgradeManager>.Instance.CurOfflineCost() + Singleton<CNBData.CNBUpgradeManager>.Instance.CurSpeedCost() + Singleton<CNBData.CNBUpgradeManager>.Instance.CurPowerCost();
-			if (num / 2 > VipRewardCoinCount)
+			int upgradeCosts = Singleton<CNBData.CNBUpgradeManager>.Instance.CurCoinCost() + Singleton<CNBData.CNBUpgradeManager>.Instance.CurOfflineCost() + Singleton<CNBData.CNBUpgradeManager>.Instance.CurSpeedCost() + Singleton<CNBData.CNBUpgradeManager>.Instance.CurPowerCost();
+			if (upgradeCosts / 2 > VipRewardCoinCount)
 			{
-				return num * 2;
+				return upgradeCosts * 2;
 			}
 			return VipRewardCoinCount;
 		}
@@ -265,12 +265,12 @@ namespace FennoTro
 			{
 				return false;
 			}
-			int num = Singleton<CNBData.CNBDataMananger>.Instance.CurReallyDayEnterGameTimes;
+			int enterTimes = Singleton<CNBData.CNBDataMananger>.Instance.CurReallyDayEnterGameTimes;
 			if (noCheckEnterTimes)
 			{
-				num = 2;
+				enterTimes = 2;
 			}
-			if (num < 2)
+			if (enterTimes < 2)
 			{
 				return false;
 			}
