@@ -66,9 +66,8 @@ namespace CNBWindow
 
                 if (data.ContainsKey(CNBUserPackageNotificationConst.ShowCoin))
                 {
-                    // Despite the variable name, this flag controls the coin counter.
-                    bool showDiamond = (bool)data[CNBUserPackageNotificationConst.ShowCoin];
-                    if (!showDiamond)
+                    bool showCoin = (bool)data[CNBUserPackageNotificationConst.ShowCoin];
+                    if (!showCoin)
                     {
                         _coinView.GetComponent<CNBInOutAnim>().Dismiss();
                     }
