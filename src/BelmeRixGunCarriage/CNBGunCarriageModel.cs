@@ -310,9 +310,9 @@ namespace BelmeRixGunCarriage
 
         private float _newAngle;
         /// <summary>
-        /// Target angle for smooth rotation, despite the name it is a single value.
+        /// Target angle for smooth rotation.
         /// </summary>
-        private float _newAngleList;
+        private float _targetAngle;
         private float _curVelocity;
         private float _smoothTime = 0.4f;
         private bool _needRotateSmooth;
@@ -375,7 +375,7 @@ namespace BelmeRixGunCarriage
                 // Rolling: angle = distance * 360 / (pi * diameter). For a 100 wide wheel, 31.4
                 // units of drag turn it about 36 degrees.
                 var angle = deltaDistance * 360 / (Mathf.PI * (trackChild.transform as RectTransform).sizeDelta.x);
-                _newAngleList = trackChild.transform.localEulerAngles.z - angle; 
+                _targetAngle = trackChild.transform.localEulerAngles.z - angle; 
                 _newAngle = trackChild.transform.localEulerAngles.z;
             }
             else
@@ -625,9 +625,9 @@ namespace BelmeRixGunCarriage
         {
             // Smooth wheel spin runs only while the angle gap is over 1 degree; SmoothDamp closes
             // it over about 0.4s.
-            if (_needRotateSmooth && System.Math.Abs(_newAngle - _newAngleList) > 1f)
+            if (_needRotateSmooth && System.Math.Abs(_newAngle - _targetAngle) > 1f)
             {
-                _newAngle = Mathf.SmoothDamp(_newAngle, _newAngleList, ref _curVelocity, _smoothTime);
+                _newAngle = Mathf.SmoothDamp(_newAngle, _targetAngle, ref _curVelocity, _smoothTime);
                 for (int i = 0; i < transform.childCount; i++)
                 {
                     var trackChild = transform.GetChild(i);
