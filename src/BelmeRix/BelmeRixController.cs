@@ -374,7 +374,7 @@ namespace BelmeRix
 			Singleton<EventLogger>.Instance.OnFinishGameLevel("cnb_level_" + (CNBData.BelmeRixData.Instance.GameLevel - 1));
 			Singleton<EventLogger>.Instance.SetUserLevel(CNBData.BelmeRixData.Instance.GameLevel);
 			Singleton<EventLogger>.Instance.calEvent("score", "level", CNBData.BelmeRixData.Instance.GameLevel.ToString(), (int)CurScore, null);
-			WindowManager.ShowView("CNBLevelUpView", 10);
+			WindowManager.ShowView("CNBLevelUpView", WindowManager.NormalWindowDistance);
 
 			NotificationCenter.DefaultCenter.PostNotification(this, BelmeRixNotificationConst.OnLevelUpGrade);
 		}

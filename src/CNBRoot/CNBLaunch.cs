@@ -37,8 +37,8 @@ namespace CNBRoot{
             BelmeRixController.Instance.LoadGame();
             // Opens the package view on layer 6 below the home views on layer 10.
             WindowManagerV2.ShowView("CNBUserPackageView", 6, true, true, true, 1);
-            WindowManager.ShowView("HomeView/CNBHomeView", 10);
-            WindowManager.ShowView("CNBDoubleStatuView", 10);
+            WindowManager.ShowView("HomeView/CNBHomeView", WindowManager.NormalWindowDistance);
+            WindowManager.ShowView("CNBDoubleStatuView", WindowManager.NormalWindowDistance);
 
         }
     }

@@ -180,7 +180,7 @@ namespace FennoTro
                     _isQuiting = true;
                     mask.gameObject.SetActive(true);
                     mask.DOFade(0.8f, 0.34f).SetUpdate(true);
-                    GameObject go = WindowManager.ShowView("BelmeRixResultBonusView", 10) as GameObject;
+                    GameObject go = WindowManager.ShowView("BelmeRixResultBonusView", WindowManager.NormalWindowDistance) as GameObject;
                     gameResultBonusView = go.GetComponent<BelmeRixResultBonusView>();
                     gameResultBonusView.SetBonusFrom(BelmeRixResultBonusView.BonusFromType.GameOver);
                     // If the player collects, the mask and tip come back so the next tap can
@@ -266,7 +266,7 @@ namespace FennoTro
                 }
                 WindowManager.CloseView("CNBScoreView");
                 WindowManager.CloseView("BelmeRixOverResultView");
-                WindowManager.ShowView("HomeView/CNBHomeView", 10);
+                WindowManager.ShowView("HomeView/CNBHomeView", WindowManager.NormalWindowDistance);
             }, null); 
         }
         /// <summary>

@@ -211,8 +211,8 @@ namespace FennoTro
             {
                 // The home top and bottom bars appear after the tip fade-in; ContinueGame
                 // dismisses and closes them.
-                this.BottomObj = WindowManager.ShowView("HomeView/CNBMainBottomContainer", 10);
-                this.TopObj = WindowManager.ShowView("HomeView/TopContainer", 10);
+                this.BottomObj = WindowManager.ShowView("HomeView/CNBMainBottomContainer", WindowManager.NormalWindowDistance);
+                this.TopObj = WindowManager.ShowView("HomeView/TopContainer", WindowManager.NormalWindowDistance);
             });
         }
 
@@ -255,7 +255,7 @@ namespace FennoTro
                     // the two are not shown animating together.
                     AfterDismissAnim = () =>
                     {
-                        GameObject go = WindowManager.ShowView("BelmeRixResultBonusView", 10);
+                        GameObject go = WindowManager.ShowView("BelmeRixResultBonusView", WindowManager.NormalWindowDistance);
                         gameResultView = go.GetComponent<BelmeRixResultBonusView>();
                         gameResultView.SetBonusFrom(BelmeRixResultBonusView.BonusFromType.LevelUp);
                         gameResultView.AfterEnter = () =>

@@ -37,7 +37,7 @@ namespace FennoTro
                 {
                     // The view is shown from inside the transition callback, so it appears only
                     // once the mask has played.
-                    WindowManager.ShowView("DailyReward/CNBDailyRewardView", 10);
+                    WindowManager.ShowView("DailyReward/CNBDailyRewardView", WindowManager.NormalWindowDistance);
                 }, null);
             });
             

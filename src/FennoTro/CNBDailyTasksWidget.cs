@@ -33,7 +33,7 @@ namespace FennoTro
                 NotificationCenter.DefaultCenter.PostNotification(this,BelmeRixNotificationConst.OnUserPackageShowStateChange, hashTable);
                 MonoSingleton<CNBRoot.CNBTransitionMask>.Instance.PlayOnce(() =>
                 {
-                    WindowManager.ShowView("DailyTasks/CNBDailyTasksView", 10);
+                    WindowManager.ShowView("DailyTasks/CNBDailyTasksView", WindowManager.NormalWindowDistance);
                       
                 }, null);
                 

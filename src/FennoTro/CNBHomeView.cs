@@ -54,7 +54,7 @@ namespace FennoTro
         IEnumerator Enter()
         {
             yield return new WaitForSecondsRealtime(0.4f);
-            WindowManager.ShowView("CNBScoreView", 10);
+            WindowManager.ShowView("CNBScoreView", WindowManager.NormalWindowDistance);
 
             yield return new WaitForSecondsRealtime(0.5f);
             WindowManager.CloseView("HomeView/CNBHomeView");
@@ -177,7 +177,7 @@ namespace FennoTro
                 // Shows only the first ready skin per fire-speed change; the rest wait for later
                 // calls.
                 CNBBackgroundConditionModel model = Singleton<CNBSkinManager>.Instance.ReadyUnlockSkinDic.Values.First();
-                GameObject unlockMapView = WindowManager.ShowView("CNBUnlockMapView", 10);
+                GameObject unlockMapView = WindowManager.ShowView("CNBUnlockMapView", WindowManager.NormalWindowDistance);
                 unlockMapView.GetComponent<CNBUnlockMapView>().initData(model);
             }
         }

@@ -110,10 +110,10 @@ public class CNBLevelUpView : MonoBehaviour
                                 _isQuiting = true;
                                 _hasShowBonus = true;
                                 
-                                GameObject go = WindowManager.ShowView("BelmeRixResultBonusView", 10);
+                                GameObject go = WindowManager.ShowView("BelmeRixResultBonusView", WindowManager.NormalWindowDistance);
                                 gameResultView = go.GetComponent<BelmeRixResultBonusView>();
-                                BottomObj = WindowManager.ShowView("HomeView/CNBMainBottomContainer", 10);
-                                TopObj = WindowManager.ShowView("HomeView/TopContainer", 10);
+                                BottomObj = WindowManager.ShowView("HomeView/CNBMainBottomContainer", WindowManager.NormalWindowDistance);
+                                TopObj = WindowManager.ShowView("HomeView/TopContainer", WindowManager.NormalWindowDistance);
 
                                 gameResultView.SetBonusFrom(BelmeRixResultBonusView.BonusFromType.LevelUp);
                                 gameResultView.AfterEnter = () =>
@@ -315,10 +315,10 @@ public class CNBLevelUpView : MonoBehaviour
                 _hasShowBonus = true;
                 
                 mask.DOFade(0.8f, 0.34f).SetUpdate(true);
-                GameObject go = WindowManager.ShowView("BelmeRixResultBonusView", 10);
+                GameObject go = WindowManager.ShowView("BelmeRixResultBonusView", WindowManager.NormalWindowDistance);
                 gameResultView = go.GetComponent<BelmeRixResultBonusView>();
-                BottomObj = WindowManager.ShowView("HomeView/CNBMainBottomContainer", 10);
-                TopObj = WindowManager.ShowView("HomeView/TopContainer", 10);
+                BottomObj = WindowManager.ShowView("HomeView/CNBMainBottomContainer", WindowManager.NormalWindowDistance);
+                TopObj = WindowManager.ShowView("HomeView/TopContainer", WindowManager.NormalWindowDistance);
 
                 gameResultView.SetBonusFrom(BelmeRixResultBonusView.BonusFromType.LevelUp);
                 gameResultView.AfterEnter = () =>

@@ -208,7 +208,7 @@ namespace FennoTro
                     {
                         // The bonus view is opened only after this dialog's dismiss animation,
                         // then _isQuiting is cleared so continue works again.
-                        GameObject go = WindowManager.ShowView("BelmeRixResultBonusView", 10);
+                        GameObject go = WindowManager.ShowView("BelmeRixResultBonusView", WindowManager.NormalWindowDistance);
                         gameResultBonusView = go.GetComponent<BelmeRixResultBonusView>();
                         gameResultBonusView.SetBonusFrom(BelmeRixResultBonusView.BonusFromType.GameOver);
                         gameResultBonusView.AfterEnter = () =>
@@ -295,7 +295,7 @@ namespace FennoTro
                 // The score view is closed and home is opened only after this view's close
                 // animation.
                 WindowManager.CloseView("CNBScoreView");
-                WindowManager.ShowView("HomeView/CNBHomeView", 10);
+                WindowManager.ShowView("HomeView/CNBHomeView", WindowManager.NormalWindowDistance);
             };
             Close();
         }

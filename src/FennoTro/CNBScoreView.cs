@@ -91,14 +91,14 @@ namespace FennoTro
 
         public void OnGameOver()
         {
-            WindowManager.ShowView("BelmeRixOverResultView", 10);
+            WindowManager.ShowView("BelmeRixOverResultView", WindowManager.NormalWindowDistance);
         }
 
         public void OnGameContinue(NotificationCenter.Notification notification)
         {
             // The continue view is opened in every case; the notification data only decides which
             // content it gets.
-            var go = WindowManager.ShowView("CNBContinueView", 10);
+            var go = WindowManager.ShowView("CNBContinueView", WindowManager.NormalWindowDistance);
             var view = go.GetComponent<CNBContinueView>();
 
             System.Collections.Hashtable data = notification.data;

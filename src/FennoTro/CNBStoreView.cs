@@ -581,7 +581,7 @@ namespace FennoTro
             }
             else
             {
-                GameObject tipView = WindowManager.ShowView("CNBUnlockTipView", 10);
+                GameObject tipView = WindowManager.ShowView("CNBUnlockTipView", WindowManager.NormalWindowDistance);
                 tipView.GetComponent<CNBUnlockTipView>().initData(storeItem.CurItemSkinBean);
             }
         }

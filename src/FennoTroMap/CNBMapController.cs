@@ -10,7 +10,7 @@ namespace FennoTroMap
         public void LoadMapView()
         {
             // Shown with layer/order value 10 through the window manager.
-            _mapView = WindowManager.ShowView(CNBMapViewConst.MapView, 10).GetComponent<CNBMapView>();
+            _mapView = WindowManager.ShowView(CNBMapViewConst.MapView, WindowManager.NormalWindowDistance).GetComponent<CNBMapView>();
         }
 
         public void DestroyMapView()
