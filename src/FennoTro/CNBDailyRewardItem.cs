@@ -27,7 +27,7 @@ namespace FennoTro
         private int rewardIconIndex;
         private int curDay = 1;
         private string rewardIconPath;
-        private int rewardFontSize = 0x18;
+        private int rewardFontSize = 24;
         private int selectRewardFontSize = 30;
         private Vector2 currentRewardSize = new Vector2(176f, 183f);
         private Vector2 rewardSize = new Vector2(145f, 145f);
