@@ -95,7 +95,11 @@ public class RoundScreenTests : GameTest
             var bonus = View<BelmeRixResultBonusView>();
             Engine.Step();
             Assert.Equal(new[] { "+ 7", "x3", "21", "3" }, new[] { "coins", "Multiple", "MultipleCoins", "DiamondNum" }.Select(n => bonus.GetComponentsInChildren<Text>().First(t => t.name == n).text));
-            Press(Btn(bonus, "diamondBtn"), 180);
+            Press(Btn(bonus, "diamondBtn"));
+            // Continue tapped while the paid bonus view closes, then once more to go on
+            Assert.True(RunUntil(() => bonus.AfterDismissAnim != null, 2));
+            Engine.Run(5);
+            Press(Btn(view, "ContinueBtn"), 60);
             Assert.Equal(57 + 7 * 5, Data.Coin);
             Assert.Equal(0, Data.Diamond);
             Press(Btn(view, "ContinueBtn"), 60);

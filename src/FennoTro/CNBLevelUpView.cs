@@ -140,6 +140,7 @@ public class CNBLevelUpView : MonoBehaviour
                                         TopObj.GetComponent<CNBMainTopContainer>().Dismiss();
                                         mask.DOFade(0,0).SetUpdate(true);
                                         Tip.gameObject.SetActive(true);
+                                        _isQuiting = false;
                                     }
                                 };
 
@@ -342,6 +343,7 @@ public class CNBLevelUpView : MonoBehaviour
                         TopObj.GetComponent<CNBMainTopContainer>().Dismiss();
                         mask.DOFade(0,0).SetUpdate(true);
                         Tip.gameObject.SetActive(true);
+                        _isQuiting = false;
                     }
                 };
 
