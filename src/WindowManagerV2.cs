@@ -500,7 +500,8 @@ public class WindowManagerV2 : MonoBehaviour {
 
 	/// <summary>
 	/// A value of 0 matches width and 1 matches height. An existing surface is re-scaled and
-	/// re-ordered on every call, so the latest caller's settings win.
+	/// re-ordered on every call, so the latest caller's settings win; the pop-up surface keeps its
+	/// top order.
 	/// </summary>
 	public static GameObject GetWindow(int distance = NormalWindowDistance, bool isScreenMatchWidth = true, int orderLayer = 0) {
 		float matchWidthOrHeight = isScreenMatchWidth ? 0.0f : 1.0f;
@@ -515,7 +516,9 @@ public class WindowManagerV2 : MonoBehaviour {
 		}else{
 			CanvasScaler canvasScaler = window.GetComponent<CanvasScaler>();
 			canvasScaler.matchWidthOrHeight = matchWidthOrHeight;
-			window.GetComponent<Canvas>().sortingOrder = orderLayer;
+			if (distance != PopUpWindowDistance) {
+				window.GetComponent<Canvas>().sortingOrder = orderLayer;
+			}
 		}
 		return window;
 	}
