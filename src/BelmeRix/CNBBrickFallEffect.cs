@@ -12,6 +12,7 @@ namespace BelmeRix
 			var limitVelocityOverLifetimeModule = GetComponent<ParticleSystem> ().limitVelocityOverLifetime;
 			var shapeModule = GetComponent<ParticleSystem> ().shape;
 			var lifetimeCurveMMCurve = GetComponent<ParticleSystem> ().main.startLifetime;
+			var limitYMMCurve = limitVelocityOverLifetimeModule.limitY;
 			var mainModule = GetComponent<ParticleSystem> ().main;
 			var emissionModule = GetComponent<ParticleSystem> ().emission;
 			switch (size) {
@@ -19,9 +20,9 @@ namespace BelmeRix
 				// Bigger bricks throw faster, wider and longer-lived debris; S through L emit 7
 				// particles and XL emits 9.
 				GetComponent<ParticleSystem> ().startSpeed = 5;
-				// Adds a key to the existing limit curve, so the key is added again each time the
-				// pooled instance is reused.
-				limitVelocityOverLifetimeModule.limitY.curve.AddKey (0, 3);
+				// Adds a key to a copy of the limit curve, written back after the switch, so the key
+				// is added again each time the pooled instance is reused.
+				limitYMMCurve.curve.AddKey (0, 3);
 				shapeModule.radius = 1;
 				lifetimeCurveMMCurve.constantMax = 2.5f;
 				lifetimeCurveMMCurve.constantMin = 0.5f;
@@ -30,7 +31,7 @@ namespace BelmeRix
 				break;
 			case CNBBrick.CNBBrickSize.M:
 				GetComponent<ParticleSystem> ().startSpeed = 10;
-				limitVelocityOverLifetimeModule.limitY.curve.AddKey (0, 12);
+				limitYMMCurve.curve.AddKey (0, 12);
 				shapeModule.radius = 5;
 				lifetimeCurveMMCurve.constantMax = 2.8f;
 				lifetimeCurveMMCurve.constantMin = 0.7f;
@@ -39,7 +40,7 @@ namespace BelmeRix
 				break;
 			case CNBBrick.CNBBrickSize.L:
 				GetComponent<ParticleSystem> ().startSpeed = 15;
-				limitVelocityOverLifetimeModule.limitY.curve.AddKey (0, 21);
+				limitYMMCurve.curve.AddKey (0, 21);
 				shapeModule.radius = 10;
 				lifetimeCurveMMCurve.constantMax = 3f;
 				lifetimeCurveMMCurve.constantMin = 0.7f;
@@ -48,7 +49,7 @@ namespace BelmeRix
 				break;
 			case CNBBrick.CNBBrickSize.XL:
 				GetComponent<ParticleSystem> ().startSpeed = 22;
-				limitVelocityOverLifetimeModule.limitY.curve.AddKey (0, 30);
+				limitYMMCurve.curve.AddKey (0, 30);
 				shapeModule.radius = 15;
 				lifetimeCurveMMCurve.constantMax = 3.5f;
 				lifetimeCurveMMCurve.constantMin = 1;
@@ -57,6 +58,7 @@ namespace BelmeRix
 				break;
 			}
 			mainModule.startLifetime = lifetimeCurveMMCurve;
+			limitVelocityOverLifetimeModule.limitY = limitYMMCurve;
 			GetComponent<ParticleSystem> ().Play ();
 		}
 	}

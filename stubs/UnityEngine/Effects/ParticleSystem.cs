@@ -47,7 +47,7 @@ namespace UnityEngine
         public struct LimitVelocityOverLifetimeModule
         {
             internal ParticleSystem ps;
-            public MinMaxCurve limitY => ps.limitY;
+            public MinMaxCurve limitY { get => ps.limitY; set => ps.limitY = value; }
             public float limitMultiplier { get => ps.limit; set => ps.limit = value; }
         }
         public struct Burst
